@@ -7,7 +7,6 @@ using System.Data;
 using Mono.Data.SqliteClient;
 using System.Xml;
 using Vectrosity;
-using AssemblyCSharp;
 
 public class ReportController : MonoBehaviour
 {

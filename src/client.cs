@@ -18,6 +18,7 @@ public class client : MonoBehaviour {
 	public bool imageSaveButtonShow;
 	public bool save_buttons_show;
 	public string connectFailMessage = "";
+	public string serverAddress = "203.0.113.70";
 	
 	public GUISkin    customSkin;
 	public GUISkin    noBGButtonSkin;
@@ -39,7 +40,7 @@ public class client : MonoBehaviour {
 	public Material WireMaterial;
 	
 	private webcam webcam_class;
-	private sql sql_class;
+	private ReportController sql_class;
 	
 	private bool canClick;
 	private bool model_setting;
@@ -125,7 +126,7 @@ public class client : MonoBehaviour {
 		
 		webcam_class = GetComponent<webcam>();	
 		try{
-			sql_class = GameObject.Find("SQLConnection").GetComponent<sql>();
+			sql_class = GameObject.Find("SQLConnection").GetComponent<ReportController>();
 			sql_class.buttonEnable = true;
 		}catch{
 			Application.LoadLevel("main");
@@ -156,7 +157,7 @@ public class client : MonoBehaviour {
 		
 		try{
 			tcpclient = new TcpClient();
-			IPEndPoint srv = new IPEndPoint(IPAddress.Parse("203.0.113.70"), 9998);
+			IPEndPoint srv = new IPEndPoint(IPAddress.Parse(serverAddress), 9998);
 			
 			tcpclient.Connect(srv);
 		}catch (Exception e){

@@ -59,7 +59,7 @@ public class make_Mission : MonoBehaviour
     public Vector3 modelingResetPosition;
     public AudioSource passSound;
     public AudioSource failSound;
-    private sql sql_class;
+    private ReportController sql_class;
     private Texture2D texEx;
     private Texture2D exampleTex1;
     private Texture2D exampleTex2;
@@ -173,7 +173,7 @@ public class make_Mission : MonoBehaviour
     {
         try
         {
-            sql_class = GameObject.Find("SQLConnection").GetComponent<sql>();
+            sql_class = GameObject.Find("SQLConnection").GetComponent<ReportController>();
             sql_class.buttonEnable = true;
         }
         catch

@@ -14,7 +14,7 @@ public class menu_Report : MonoBehaviour
 	
 	private string reportDBstr;
 	
-	private sql sql_class;
+	private ReportController sql_class;
 	
 	public int reportLineNum = 0;
 	
@@ -46,7 +46,7 @@ public class menu_Report : MonoBehaviour
 	/// </summary>
 	void Start(){
 		try{
-			sql_class = GameObject.Find("SQLConnection").GetComponent<sql>();
+			sql_class = GameObject.Find("SQLConnection").GetComponent<ReportController>();
 			
 			sql_class.buttonEnable=true;
 		}

@@ -18,12 +18,12 @@ public class menu_logo : MonoBehaviour {
 	public Texture2D buttonNormal;
 	public Texture2D buttonOver;
 	
-	private sql sql_class;
+	private ReportController sql_class;
 	
 	void Start () {
 		
 		try{
-			sql_class = GameObject.Find("SQLConnection").GetComponent<sql>();
+			sql_class = GameObject.Find("SQLConnection").GetComponent<ReportController>();
 			
 			sql_class.buttonEnable=true;
 		}

@@ -10,7 +10,7 @@ public class menu_template : MonoBehaviour {
 	/// </summary>
 	private int s_w = Screen.width, s_h = Screen.height; //screen width, height
 	private int s_w_temp, s_h_temp;
-	private sql sql_class;
+	private ReportController sql_class;
 	public Color lineColor; //line color value
 	public Color gridColor; //grid color value
 	public Color titleColor; //title text color value
@@ -76,7 +76,7 @@ public class menu_template : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		try{
-			sql_class = GameObject.Find ("SQLConnection").GetComponent<sql> ();
+			sql_class = GameObject.Find ("SQLConnection").GetComponent<ReportController> ();
 			sql_class.buttonEnable = true;
 		}
 		catch {
