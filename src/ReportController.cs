@@ -156,6 +156,9 @@ public class ReportController : MonoBehaviour
             else
                 debugToconsol = true;
         }
+        //Android's back key
+        if (Input.GetKeyDown(KeyCode.Escape))
+            pushEsc = true;
     }
 
     void OnGUI()
