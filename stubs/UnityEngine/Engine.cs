@@ -52,6 +52,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+                Kill(go);
             objects.Clear();
             invokes.Clear();
             nextFrame.Clear();
