@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (a host program, not rebuilt here): immediate-mode GUI. Nothing is
 // rendered; every control drawn in a frame is recorded with its screen rect, so the host can list
 // the screen, and a click (the frame in which finger 0 is lifted) goes to the first enabled button
-// or grid cell drawn under it.
+// or grid cell drawn under it. A window lies on top: where one was drawn, only its own controls
+// take the click.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -113,6 +114,9 @@ namespace UnityEngine
         private static GUISkin currentSkin = defaultSkin;
         private static List<GUIControl> drawing = new List<GUIControl>();
         private static bool eventUsed;
+        private static List<Rect> windows = new List<Rect>();
+        private static List<Rect> lastWindows = new List<Rect>();
+        private static int inWindow;
         internal static Vector2 offset;
 
         public static bool enabled = true;
@@ -133,6 +137,8 @@ namespace UnityEngine
             currentSkin = defaultSkin;
             LastFrame = new List<GUIControl>();
             drawing = new List<GUIControl>();
+            windows = new List<Rect>();
+            lastWindows = new List<Rect>();
         }
 
         internal static void BeginFrame()
@@ -153,6 +159,8 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             LastFrame = drawing;
+            lastWindows = windows;
+            windows = new List<Rect>();
         }
 
         internal static GUIControl Record(string kind, Rect rect, string text)
@@ -174,6 +182,8 @@ namespace UnityEngine
         private static bool Clicked(GUIControl c)
         {
             if (!c.enabled || eventUsed || !Input.clicked || !c.rect.Contains(Input.pointer))
+                return false;
+            if (inWindow == 0 && lastWindows.Exists(r => r.Contains(Input.pointer)))
                 return false;
             eventUsed = true;
             changed = true;
@@ -202,9 +212,10 @@ namespace UnityEngine
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
-            Record("window", clientRect, text);
+            windows.Add(Record("window", clientRect, text).rect);
             Vector2 saved = offset;
             offset = new Vector2(offset.x + clientRect.x, offset.y + clientRect.y);
+            inWindow++;
             try
             {
                 func(id);
@@ -212,6 +223,7 @@ namespace UnityEngine
             finally
             {
                 offset = saved;
+                inWindow--;
             }
             return clientRect;
         }
