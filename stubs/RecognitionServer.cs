@@ -38,14 +38,19 @@ public class RecognitionServer
                 Thread handler = new Thread(() => Serve(client));
                 handler.IsBackground = true;
                 lock (handlers)
+                {
                     handlers.Add(handler);
-                handler.Start();
+                    handler.Start();
+                }
             }
         }
         catch (SocketException)
         {
         }
         catch (ObjectDisposedException)
+        {
+        }
+        catch (InvalidOperationException)
         {
         }
     }
