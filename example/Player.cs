@@ -157,6 +157,7 @@ public class Player
             recognition.serverAddress = "127.0.0.1";
             Fill(cam);
             Fill(recognition);
+            recognition.fpsText.enabled = false;
         }
     }
 

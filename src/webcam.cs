@@ -171,6 +171,7 @@ public class webcam : MonoBehaviour
         else
         {
             CameraDevice.Instance.Start();
+            client_class.capture_buttons_show = true;
             sql_class.messageString = "Image is too big!\nSelect the image smaller than 2500*2500.";
             Invoke("messageDelete", 5.0f);
         }

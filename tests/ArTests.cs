@@ -104,6 +104,7 @@ public class ArScreenTests
                 game.Run("click iconFind", "click " + Path.GetFileName(file), "click Select");
                 Assert.StartsWith("Image is too big!", game.Component<ReportController>("SQLConnection").messageString);
                 Assert.False(game.Component<webcam>("ARCamera").cameraIsImage);
+                Assert.Contains("button \"[captureImage]\"", game.Show());
             }
             finally
             {
@@ -180,10 +181,10 @@ public class ArScreenTests
             int plays = sql.buttonSound.plays;
             game.Run("click iconAF");
             Assert.Equal(plays + 1, sql.buttonSound.plays);
-            game.Run("click iconFPS_OFF");
-            Assert.False(c.fpsText.enabled);
             Assert.Contains("[iconFPS_ON]", game.Run("click iconFPS_OFF", "show"));
             Assert.True(c.fpsText.enabled);
+            game.Run("click iconFPS_ON");
+            Assert.False(c.fpsText.enabled);
             game.Run("click iconSelect_OFF");
             Assert.Equal(0, sql.missionCurrentNum);
             Assert.DoesNotContain("button \"2\"", game.Run("key Return", "click iconModelView", "show"));
