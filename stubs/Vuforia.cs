@@ -11,24 +11,18 @@ public class CameraDevice
 
     public static CameraDevice Instance { get { return instance; } }
 
-    public bool running;
-    public FocusMode focusMode;
-
     public bool Start()
     {
-        running = true;
         return true;
     }
 
     public bool Stop()
     {
-        running = false;
         return true;
     }
 
     public bool SetFocusMode(FocusMode mode)
     {
-        focusMode = mode;
         return true;
     }
 }

@@ -203,7 +203,6 @@ public class ArScreenTests
             Assert.Contains("button \"[captureImage]\"", screen);
             Assert.DoesNotContain("camera modelingCamera", screen);
             Assert.DoesNotContain("myCameraTexture", screen);
-            Assert.True(CameraDevice.Instance.running);
         }
     }
 

@@ -13,9 +13,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24
     }
 
     public class Texture : Object
@@ -234,8 +232,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return true; } }
-
-        public byte[] bytes { get { return data; } }
 
         public string text { get { return data == null ? string.Empty : Encoding.UTF8.GetString(data); } }
 

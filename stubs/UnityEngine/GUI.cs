@@ -10,22 +10,16 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Bold
     }
 
     public enum TextAnchor
     {
         UpperLeft,
-        UpperCenter,
         UpperRight,
         MiddleLeft,
         MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleRight
     }
 
     public class Font : Object
@@ -77,7 +71,6 @@ namespace UnityEngine
         public GUIStyle label = new GUIStyle();
         public GUIStyle box = new GUIStyle();
         public GUIStyle button = new GUIStyle();
-        public GUIStyle window = new GUIStyle();
     }
 
     /// <summary>One control drawn in a frame: kind, rect on screen, text or texture name, enabled.</summary>
@@ -87,11 +80,6 @@ namespace UnityEngine
         public Rect rect;
         public string text;
         public bool enabled;
-
-        public override string ToString()
-        {
-            return kind + " " + text + " " + rect + (enabled ? string.Empty : " disabled");
-        }
     }
 
     public class Event

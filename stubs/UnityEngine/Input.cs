@@ -9,30 +9,14 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public enum KeyCode
     {
-        None,
-        Backspace,
         Return,
         Escape,
-        Space,
-        F1,
-        F2,
-        F3,
-        F4,
-        F5,
-        F6,
-        F7,
-        F8,
-        F9,
-        F10,
-        F11,
-        F12,
-        Menu
+        F10
     }
 
     public struct Touch
@@ -179,16 +163,12 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese,
-        English,
-        Japanese,
-        Korean
+        English
     }
 
     public enum UserAuthorization
     {
-        WebCam = 1,
-        Microphone = 2
+        WebCam
     }
 
     public static class Application

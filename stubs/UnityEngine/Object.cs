@@ -84,10 +84,6 @@ namespace UnityEngine
         private bool active = true;
         private Transform ownTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
         }

@@ -11,14 +11,12 @@ namespace Vectrosity
 
 public enum LineType
 {
-    Continuous,
-    Discrete
+    Continuous
 }
 
 public class VectorLine
 {
     private static List<VectorLine> lines = new List<VectorLine>();
-    private static Camera lineCamera;
 
     private GameObject vectorObject;
     private Vector2[] points;
@@ -27,10 +25,9 @@ public class VectorLine
     public Material material;
     public float lineWidth;
     public Color color = Color.white;
-    public LineType lineType;
 
     public VectorLine(string name, Vector2[] points, Color color, Material material, float width)
-        : this(name, points, material, width, LineType.Discrete)
+        : this(name, points, material, width, LineType.Continuous)
     {
         this.color = color;
     }
@@ -41,7 +38,6 @@ public class VectorLine
         this.points = points;
         this.material = material;
         lineWidth = width;
-        this.lineType = lineType;
         lines.RemoveAll(l => !l.vectorObject);
         lines.Add(this);
     }
@@ -59,7 +55,6 @@ public class VectorLine
 
     public static void SetCamera(Camera camera)
     {
-        lineCamera = camera;
     }
 
     public static void Destroy(ref VectorLine line)
