@@ -102,6 +102,11 @@ public class ExerciseTests
         }
     }
 
+    private static string Row(SqliteDataReader r)
+    {
+        return r.GetString(0) + " " + r.GetInt32(1) + " " + r.GetInt32(2) + " " + r.GetInt32(3) + " " + r.GetInt32(4) + " " + r.GetInt32(5);
+    }
+
     [Fact]
     public void EveryScoredReportIsSavedAsARow()
     {
@@ -119,9 +124,9 @@ public class ExerciseTests
                 using (SqliteDataReader r = cmd.ExecuteReader())
                 {
                     Assert.True(r.Read());
-                    Assert.Equal("Kim 4 1 4 4 100", r.GetString(0) + " " + r.GetInt32(1) + " " + r.GetInt32(2) + " " + r.GetInt32(3) + " " + r.GetInt32(4) + " " + r.GetInt32(5));
+                    Assert.Equal("Kim 4 1 4 4 100", Row(r));
                     Assert.True(r.Read());
-                    Assert.Equal("Kim 4 2 0 6 0", r.GetString(0) + " " + r.GetInt32(1) + " " + r.GetInt32(2) + " " + r.GetInt32(3) + " " + r.GetInt32(4) + " " + r.GetInt32(5));
+                    Assert.Equal("Kim 4 2 0 6 0", Row(r));
                     Assert.False(r.Read());
                 }
             }
