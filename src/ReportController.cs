@@ -306,9 +306,10 @@ public class ReportController : MonoBehaviour
         }
         catch (Exception e)
         {
-            // ConsoleMessage only records while the debug console is on, so a failed insert is
-            // otherwise silent.
+            // ConsoleMessage only records while the debug console is on, so the error also goes to
+            // the log.
             ConsoleMessage("DB Error : " + e);
+            Debug.Log("DB Error : " + e);
         }
 
         //dispose everytime using dbcmd instance

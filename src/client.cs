@@ -157,6 +157,7 @@ public class client : MonoBehaviour {
 		
 		try{
 			tcpclient = new TcpClient();
+			tcpclient.ReceiveTimeout = 10000;
 			IPEndPoint srv = new IPEndPoint(IPAddress.Parse(serverAddress), 9998);
 			
 			tcpclient.Connect(srv);
@@ -205,7 +206,7 @@ public class client : MonoBehaviour {
 				}else if (Input.touchCount == 2) {
 					if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) > initTouch) {
 						modeling.transform.localScale += new Vector3 (0.5f, 0.5f, 0.5f);
-					} else if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) < initTouch) {
+					} else if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) < initTouch && modeling.transform.localScale.x > 0.5f) {
 						modeling.transform.localScale -= new Vector3 (0.5f, 0.5f, 0.5f);
 					}
 					initTouch = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
@@ -648,13 +649,10 @@ public class client : MonoBehaviour {
 					break;
 				}
 			}else if(RecvDataType == 4){
-				byte[] UseBytes = new byte[4];
-				netStream.Read(UseBytes, 0, 4);
-				m_num[0] = BitConverter.ToInt32(UseBytes, 0);
-				netStream.Read(UseBytes, 0, 4);
-				m_num[1] = BitConverter.ToInt32(UseBytes, 0);
-				netStream.Read(UseBytes, 0, 4);
-				m_num[2] = BitConverter.ToInt32(UseBytes, 0);
+				BinaryReader reader = new BinaryReader(netStream);
+				m_num[0] = reader.ReadInt32();
+				m_num[1] = reader.ReadInt32();
+				m_num[2] = reader.ReadInt32();
 				
 				if(m_num[0] < 1){
 					if(m_num[0] == 0){

@@ -117,7 +117,7 @@ public class make_Mission : MonoBehaviour
         1.4f,
         2f
     };
-    private float[] lineWidth = new float[200];
+    private float[] lineWidth = new float[500];
     private Color[] colorArray = new Color[]
     {
         Color.black,
@@ -286,12 +286,12 @@ public class make_Mission : MonoBehaviour
             {
                 // Pinch compares against the previous frame's distance, not the first one. Each
                 // frame of spreading adds a fixed 0.5 to the scale regardless of speed, and
-                // pinching in can drive the scale to zero or below.
+                // pinching in stops at 0.5.
                 if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) > initTouch)
                 {
                     modeling.transform.localScale += new Vector3(0.5f, 0.5f, 0.5f);
                 }
-                else if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) < initTouch)
+                else if (Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position) < initTouch && modeling.transform.localScale.x > 0.5f)
                 {
                     modeling.transform.localScale -= new Vector3(0.5f, 0.5f, 0.5f);
                 }
@@ -348,8 +348,12 @@ public class make_Mission : MonoBehaviour
                         linePoint[0] = mousePos;
                         linePointArray0[index] = mousePos;
                         // The delay keeps the same two-finger contact that set the start from also
-                        // committing the line on the next frame.
-                        base.Invoke("canDrawOn", 0.5f);
+                        // committing the line on the next frame. It is queued once, so no later
+                        // call re-arms drawing after the commit.
+                        if (!base.IsInvoking("canDrawOn"))
+                        {
+                            base.Invoke("canDrawOn", 0.5f);
+                        }
                     }
                     if (Input.touchCount != 2 && push && canClick && canDraw)
                     {
@@ -545,6 +549,7 @@ public class make_Mission : MonoBehaviour
         // Width scales with screen width. For example, at 1280 px with widthInt 3 (0.70 mm):
         // 1280×0.003×0.7 ≈ 2.7 px.
         lineWidth[index] = (float)s_w * 0.003f * widthfloat[widthInt];
+        VectorLine.Destroy(ref line[index]);
         if (typeInt == 0)
         {
             line[index] = new VectorLine("PracticeLine" + index, linePoint, lineMatArray[matInt], lineWidth[index], LineType.Continuous);
@@ -1480,11 +1485,11 @@ public class make_Mission : MonoBehaviour
             allPass = 0;
             wFail = 0;
             mFail = 0;
-            // The bounds include index, the slot of the line still being drawn. That slot holds
-            // whatever SaveParam or the press handler last left in it.
-            for (int i = 0; i <= index; i++)
+            // Only the committed slots 0..index-1 are merged. The slot at index still holds what
+            // the press handler or a deleted line left in it.
+            for (int i = 0; i < index; i++)
             {
-                for (int j = 0; j <= index; j++)
+                for (int j = 0; j < index; j++)
                 {
                     // Only straight segments (type 0) with the same material are merged. Curves
                     // and ellipses are scored as drawn.
@@ -1728,6 +1733,7 @@ public class make_Mission : MonoBehaviour
         tex.ReadPixels(bgRect, 0, 0);
         tex.Apply();
         base.guiTexture.pixelInset = bgRect;
+        UnityEngine.Object.Destroy(base.guiTexture.texture);
         base.guiTexture.texture = tex;
         base.guiTexture.enabled = true;
         templateClass.hideMission = true;
@@ -1768,9 +1774,9 @@ public class make_Mission : MonoBehaviour
             {
                 sql_class.ConsoleMessage("Error");
                 www.assetBundle.Unload(false);
+                yield break;
             }
-            // Runs even after a failed Load. The child names "solid" and "wire" have to exist in
-            // every model.
+            // The child names "solid" and "wire" have to exist in every model.
             modeling_solid = modeling.transform.Find("solid").gameObject;
             modeling_wire = modeling.transform.Find("wire").gameObject;
             // Unloading with false drops the bundle's file data but keeps the instantiated model

@@ -255,9 +255,9 @@ public class menu_Report : MonoBehaviour
 		reportLineNum = 0;
 		if(r == null){ return;  }
 		
-		// The full text is kept for CompareDB, then the text is read again line by line to draw
-		// and count.
-		reportDBstr = r.ReadToEnd();
+		// The full text is kept for CompareDB, each line between newlines so that a match there
+		// takes whole numbers, then the text is read again line by line to draw and count.
+		reportDBstr = "\n" + r.ReadToEnd().Replace("\r", "") + "\n";
 		
 		r = new StringReader(t.text);
 		
@@ -402,29 +402,30 @@ public class menu_Report : MonoBehaviour
 		vectorArray1 = templateClass.ReturnGridPoint(vectorArray1);
 		
 		// Grid points are cast to int so the text matches the space-separated integers stored in
-		// the reference file.
-		string originstr = (int)vectorArray0.x+" "+(int)vectorArray0.y+" "+(int)vectorArray1.x+" "+(int)vectorArray1.y;
-		string recorrectstr = (int)vectorArray1.x+" "+(int)vectorArray1.y+" "+(int)vectorArray0.x+" "+(int)vectorArray0.y;
+		// the reference file. Each pattern ends at a line's end and starts after a newline (whole
+		// line) or a space (last fields), so a number never matches part of another.
+		string originstr = (int)vectorArray0.x+" "+(int)vectorArray0.y+" "+(int)vectorArray1.x+" "+(int)vectorArray1.y+"\n";
+		string recorrectstr = (int)vectorArray1.x+" "+(int)vectorArray1.y+" "+(int)vectorArray0.x+" "+(int)vectorArray0.y+"\n";
 
 		int result = 0;
 		// Types 1 (ellipse) and 3 also accept the two corners with their y values swapped, so the
 		// box can be given by either diagonal.
 		if(itype==3 || itype==1){
-			string yreverseorigin = (int)vectorArray0.x+" "+(int)vectorArray1.y+" "+(int)vectorArray1.x+" "+(int)vectorArray0.y;
-			string yrereverseorigin  = (int)vectorArray1.x+" "+(int)vectorArray0.y+" "+(int)vectorArray0.x+" "+(int)vectorArray1.y;
-			if(reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+originstr) || reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+recorrectstr) || reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+yreverseorigin) || reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+yrereverseorigin)){
+			string yreverseorigin = (int)vectorArray0.x+" "+(int)vectorArray1.y+" "+(int)vectorArray1.x+" "+(int)vectorArray0.y+"\n";
+			string yrereverseorigin  = (int)vectorArray1.x+" "+(int)vectorArray0.y+" "+(int)vectorArray0.x+" "+(int)vectorArray1.y+"\n";
+			if(reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+originstr) || reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+recorrectstr) || reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+yreverseorigin) || reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+yrereverseorigin)){
 				result = 1;
-			}else if(reportDBstr.Contains(imat+" "+itype+" " + originstr) || reportDBstr.Contains(imat+" "+itype+" " + recorrectstr) || reportDBstr.Contains(imat+" "+itype+" "+yreverseorigin) || reportDBstr.Contains(imat+" "+itype+" "+yrereverseorigin)){
+			}else if(reportDBstr.Contains(" "+imat+" "+itype+" " + originstr) || reportDBstr.Contains(" "+imat+" "+itype+" " + recorrectstr) || reportDBstr.Contains(" "+imat+" "+itype+" "+yreverseorigin) || reportDBstr.Contains(" "+imat+" "+itype+" "+yrereverseorigin)){
 				result = 2;
-			}else if(reportDBstr.Contains(itype+" "+originstr) || reportDBstr.Contains(itype+" "+recorrectstr) || reportDBstr.Contains(itype+" "+yreverseorigin) || reportDBstr.Contains(itype+" "+yrereverseorigin)){
+			}else if(reportDBstr.Contains(" "+itype+" "+originstr) || reportDBstr.Contains(" "+itype+" "+recorrectstr) || reportDBstr.Contains(" "+itype+" "+yreverseorigin) || reportDBstr.Contains(" "+itype+" "+yrereverseorigin)){
 				result = 3;
 			}
 		}else{
-			if(reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+originstr) || reportDBstr.Contains(iwidth+" "+imat+" "+itype+" "+recorrectstr)){
+			if(reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+originstr) || reportDBstr.Contains("\n"+iwidth+" "+imat+" "+itype+" "+recorrectstr)){
 				result = 1;
-			}else if(reportDBstr.Contains(imat+" "+itype+" " + originstr) || reportDBstr.Contains(imat+" "+itype+" " + recorrectstr)){
+			}else if(reportDBstr.Contains(" "+imat+" "+itype+" " + originstr) || reportDBstr.Contains(" "+imat+" "+itype+" " + recorrectstr)){
 				result = 2;
-			}else if(reportDBstr.Contains(itype+" "+originstr) || reportDBstr.Contains(itype+" "+recorrectstr)){
+			}else if(reportDBstr.Contains(" "+itype+" "+originstr) || reportDBstr.Contains(" "+itype+" "+recorrectstr)){
 				result = 3;
 			}
 		}
@@ -470,11 +471,11 @@ public class menu_Report : MonoBehaviour
 		score[2] = -(_pFail)*3;
 		score[3] = -(_wFail)*3;
 		score[4] = -(_mFail)*3;
-		// Each mistake penalty below -100 is reset to 0 rather than clamped, so more than 33 lines
-		// in one category cost nothing. The time penalty, score[0], is left out of this check.
+		// Each mistake penalty is capped at -100. The time penalty, score[0], is left out of this
+		// check.
 		for(int i=1 ; i<5 ; i++){
 			if(score[i]<-100){
-				score[i]=0;
+				score[i]=-100;
 			}
 		}
 		score[5] = 100+score[0]+score[1]+score[2]+score[3]+score[4];

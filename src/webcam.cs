@@ -24,11 +24,7 @@ public class webcam : MonoBehaviour
 
     void Start()
     {
-        // client_class is only looked up when camera permission is already granted.
-        if (Application.HasUserAuthorization(UserAuthorization.WebCam))
-        {
-            client_class = GetComponent<client>();
-        }
+        client_class = GetComponent<client>();
         try
         {
             // If no SQLConnection object exists, Find returns null, GetComponent throws, and the
@@ -159,8 +155,7 @@ public class webcam : MonoBehaviour
         sql_class.ConsoleMessage("file://" + path);
         WWW www = new WWW("file://" + path);
         yield return www;
-        // Only the width is compared with 2500.
-        if (www.texture.width < 2500)
+        if (www.texture.width < 2500 && www.texture.height < 2500)
         {
             cameraIsImage = true;
             texBG = www.texture;
@@ -184,7 +179,7 @@ public class webcam : MonoBehaviour
         if (di.Exists == false)
             di.Create();
         // Names have one-second resolution, so two saves in the same second write the same file.
-        string fileName = screen_path + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+        string fileName = screen_path + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png";
         System.IO.File.WriteAllBytes(fileName, bytes);
 
         sql_class.messageString = "Save current screen.\n" + fileName;

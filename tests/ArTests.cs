@@ -286,6 +286,15 @@ public class ClientRuleTests : IDisposable
     }
 
     [Fact]
+    public void ASilentServerTimesOutInsteadOfFreezingTheGame()
+    {
+        game.Run("key F10");
+        System.Threading.Tasks.Task read = System.Threading.Tasks.Task.Run(() => c.recieveFBX());
+        Assert.True(read.Wait(30000));
+        Assert.Contains("Connect Fail", game.Run("wait 0.1", "show"));
+    }
+
+    [Fact]
     public void TheNumbersFor22TurnWithAZeroFirstMovedDown()
     {
         for (int i = 0; i < 12; i++)

@@ -88,6 +88,8 @@ public class ExerciseTests
         {
             game.Run("click NEXT");
             game.Run(Rectangle);
+            // A deleted stroke that would extend the first line is not merged into it.
+            game.Run(Drag(10, 2, 14, 2), "click DELETE");
             string check = game.Run("click CHECK", "show");
             Assert.Contains("line ReportLine2 RGBA(1, 0, 0, 1) (588.8, 225.9)-(793.6, 225.9)", check);
             Assert.Contains("button \"ASSESSMENT\"", check);

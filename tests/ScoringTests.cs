@@ -33,8 +33,8 @@ public class ScoringTests
             Assert.Equal(0, DrawingScore(game, 10, 3 * 3600, 10, 10, 0, 0));
             Assert.Equal(0, DrawingScore(game, 10, 0, 7, 7, 0, 0));
             Assert.Equal(0, DrawingScore(game, 4, 0, 4, 0, 4, 0));
-            // A penalty below -100 is reset to 0: 44 drawn of 10 costs nothing.
-            Assert.Equal(100, DrawingScore(game, 10, 0, 44, 44, 0, 0));
+            // A penalty is capped at -100: 44 drawn of 10 leaves nothing.
+            Assert.Equal(0, DrawingScore(game, 10, 0, 44, 44, 0, 0));
         }
     }
 
@@ -85,6 +85,8 @@ public class ScoringTests
             report.LoadReportDB(false, false);
             Assert.Equal(1, report.CompareDB(3, 0, 1, grid.SetMousePoint(new Vector2(6, 10)), grid.SetMousePoint(new Vector2(10, 6))));
             Assert.Equal(0, report.CompareDB(3, 0, 2, grid.SetMousePoint(new Vector2(2, 14)), grid.SetMousePoint(new Vector2(14, 8))));
+            // Numbers match whole: a 1 is not the start of the reference's 10.
+            Assert.Equal(0, report.CompareDB(3, 0, 1, grid.SetMousePoint(new Vector2(6, 6)), grid.SetMousePoint(new Vector2(10, 1))));
         }
     }
 

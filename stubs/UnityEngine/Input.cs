@@ -166,11 +166,6 @@ namespace UnityEngine
         English
     }
 
-    public enum UserAuthorization
-    {
-        WebCam
-    }
-
     public static class Application
     {
         public static NetworkReachability internetReachability { get; internal set; }
@@ -180,11 +175,6 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             Engine.LoadLevel(name);
-        }
-
-        public static bool HasUserAuthorization(UserAuthorization mode)
-        {
-            return true;
         }
     }
 }

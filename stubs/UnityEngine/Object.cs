@@ -208,6 +208,11 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.PendingInvoke(this, methodName, Engine.time + time));
         }
 
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.invokes.Exists(p => p.target == this && p.method == methodName);
+        }
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             Coroutine c = new Coroutine(this, routine);
