@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -286,11 +287,11 @@ public class ClientRuleTests : IDisposable
     }
 
     [Fact]
-    public void ASilentServerTimesOutInsteadOfFreezingTheGame()
+    public async Task ASilentServerTimesOutInsteadOfFreezingTheGame()
     {
         game.Run("key F10");
-        System.Threading.Tasks.Task read = System.Threading.Tasks.Task.Run(() => c.recieveFBX());
-        Assert.True(read.Wait(30000));
+        Task read = Task.Run(() => c.recieveFBX());
+        Assert.Same(read, await Task.WhenAny(read, Task.Delay(30000)));
         Assert.Contains("Connect Fail", game.Run("wait 0.1", "show"));
     }
 
