@@ -210,10 +210,10 @@ public class make_Mission : MonoBehaviour
         allPass = 0;
         wFail = 0;
         mFail = 0;
-        base.guiTexture.enabled = false;
+        guiTexture.enabled = false;
         iconMR = iconRotate;
         iconModelFrame = iconSolid;
-        penRect = new Rect(0f, 0f, (float)s_w * 0.08f, (float)s_w * 0.08f);
+        penRect = new Rect(0f, 0f, s_w * 0.08f, s_w * 0.08f);
         typeArray = new string[]
         {
             sql_class.getText("STRAIGHT"),
@@ -228,12 +228,12 @@ public class make_Mission : MonoBehaviour
 
     private void SetOutLine()
     {
-        leftMargin = (float)s_w * 0.08f;
-        topMargin = (float)s_h * 0.23f;
-        configW = (float)s_w * 0.3f;
-        configH = (float)s_h * 0.55f;
-        blackBGWidth = (float)s_w * 0.06f;
-        windowRect = new Rect(0f, (float)s_h - ((float)s_w / 10f + 20f), (float)s_w, (float)s_w / 10f + 20f);
+        leftMargin = s_w * 0.08f;
+        topMargin = s_h * 0.23f;
+        configW = s_w * 0.3f;
+        configH = s_h * 0.55f;
+        blackBGWidth = s_w * 0.06f;
+        windowRect = new Rect(0f, s_h - (s_w / 10f + 20f), s_w, s_w / 10f + 20f);
     }
 
     /// <summary>
@@ -253,7 +253,7 @@ public class make_Mission : MonoBehaviour
         }
         // Input.mousePosition has its origin at the bottom left while clickRect is built in GUI
         // space, so the hit test relies on the rect's vertical placement.
-        canClick = (clickRect.Contains(Input.mousePosition) ? true : false);
+        canClick = clickRect.Contains(Input.mousePosition);
         // Model gestures are ignored while the pointer is over the drawing area or a stroke is in
         // progress, so one touch never both draws and rotates.
         if (modeling && !canClick && !push)
@@ -315,7 +315,7 @@ public class make_Mission : MonoBehaviour
                     // In pen mode the drawing point sits 15% of the screen height above the
                     // finger, so the finger does not hide the line. The pen sprite in OnGUI uses
                     // the same offset.
-                    mousePos.y = Input.mousePosition.y + (float)s_h * 0.15f;
+                    mousePos.y = Input.mousePosition.y + s_h * 0.15f;
                 }
             }
             else
@@ -350,9 +350,9 @@ public class make_Mission : MonoBehaviour
                         // The delay keeps the same two-finger contact that set the start from also
                         // committing the line on the next frame. It is queued once, so no later
                         // call re-arms drawing after the commit.
-                        if (!base.IsInvoking("canDrawOn"))
+                        if (!IsInvoking("canDrawOn"))
                         {
-                            base.Invoke("canDrawOn", 0.5f);
+                            Invoke("canDrawOn", 0.5f);
                         }
                     }
                     if (Input.touchCount != 2 && push && canClick && canDraw)
@@ -548,7 +548,7 @@ public class make_Mission : MonoBehaviour
     {
         // Width scales with screen width. For example, at 1280 px with widthInt 3 (0.70 mm):
         // 1280×0.003×0.7 ≈ 2.7 px.
-        lineWidth[index] = (float)s_w * 0.003f * widthfloat[widthInt];
+        lineWidth[index] = s_w * 0.003f * widthfloat[widthInt];
         VectorLine.Destroy(ref line[index]);
         if (typeInt == 0)
         {
@@ -644,7 +644,7 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
                 // Gear button shown while the 3D model is open. It opens the view-settings window
                 // along the bottom edge.
-                if (GUI.Button(new Rect((float)s_w * 0.318f, (float)s_h - ((float)s_h * 0.195f + blackBGWidth), blackBGWidth, blackBGWidth), configImage))
+                if (GUI.Button(new Rect(s_w * 0.318f, s_h - (s_h * 0.195f + blackBGWidth), blackBGWidth, blackBGWidth), configImage))
                 {
                     sql_class.buttonSound.Play();
                     model_setting = true;
@@ -659,15 +659,15 @@ public class make_Mission : MonoBehaviour
             LoadTexture();
             if (!penBool)
             {
-                clickRect = new Rect((float)s_w * 0.41f, (float)s_h * 0.21f, (float)s_w * 0.48f, (float)s_h * 0.54f);
+                clickRect = new Rect(s_w * 0.41f, s_h * 0.21f, s_w * 0.48f, s_h * 0.54f);
             }
             else
             {
                 // Pen mode shifts the click area up to match the 15% drawing offset applied in
                 // Update.
-                clickRect = new Rect((float)s_w * 0.41f, (float)s_h * 0.05f, (float)s_w * 0.48f, (float)s_h * 0.56f);
+                clickRect = new Rect(s_w * 0.41f, s_h * 0.05f, s_w * 0.48f, s_h * 0.56f);
             }
-            canClick = (clickRect.Contains(Input.mousePosition) ? true : false);
+            canClick = clickRect.Contains(Input.mousePosition);
             GUI.skin = customSkin;
             GUI.skin.label.normal.background = texEx;
             GUI.skin.label.border.left = 5;
@@ -676,7 +676,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.label.border.bottom = 5;
             if (!model_show)
             {
-                GUI.Label(new Rect(leftMargin + (configW - (float)s_h * 0.44f) / 2f, topMargin + (float)s_h * 0.175f, (float)s_h * 0.43f, (float)s_h * 0.39f), string.Empty);
+                GUI.Label(new Rect(leftMargin + (configW - s_h * 0.44f) / 2f, topMargin + s_h * 0.175f, s_h * 0.43f, s_h * 0.39f), string.Empty);
             }
             SettingGUI();
             // A change to a style popup rebuilds the in-progress line so the preview picks up the
@@ -689,8 +689,8 @@ public class make_Mission : MonoBehaviour
             {
                 GUI.skin = customSkin;
                 GUI.skin.label.normal.background = pen;
-                penRect.x = Input.mousePosition.x - (float)s_w * 0.04f;
-                penRect.y = (float)s_h - Input.mousePosition.y - (float)s_h * 0.15f;
+                penRect.x = Input.mousePosition.x - s_w * 0.04f;
+                penRect.y = s_h - Input.mousePosition.y - s_h * 0.15f;
                 GUI.Label(penRect, string.Empty);
             }
         }
@@ -700,17 +700,17 @@ public class make_Mission : MonoBehaviour
             GUI.enabled = sql_class.buttonEnable;
             GUI.skin = customSkin;
             GUI.skin.label.normal.background = texBG;
-            GUI.skin.label.fontSize = (int)((float)s_w * 0.02);
+            GUI.skin.label.fontSize = (int)(s_w * 0.02);
             GUI.skin.label.alignment = TextAnchor.MiddleCenter;
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.22f, (float)s_w - leftMargin * 2.5f, (float)s_h * 0.07f), sql_class.getText("SELECT_PROJECTION"));
-            GUI.skin.label.fontSize = (int)((float)s_w * 0.015);
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.29f, (float)s_w - leftMargin * 2.5f, (float)s_h * 0.05f), sql_class.getText("REFER_3D_SEEN"));
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.36f, (float)s_w * 0.3f, (float)s_h * 0.46f), string.Empty);
+            GUI.Label(new Rect(leftMargin, s_h * 0.22f, s_w - leftMargin * 2.5f, s_h * 0.07f), sql_class.getText("SELECT_PROJECTION"));
+            GUI.skin.label.fontSize = (int)(s_w * 0.015);
+            GUI.Label(new Rect(leftMargin, s_h * 0.29f, s_w - leftMargin * 2.5f, s_h * 0.05f), sql_class.getText("REFER_3D_SEEN"));
+            GUI.Label(new Rect(leftMargin, s_h * 0.36f, s_w * 0.3f, s_h * 0.46f), string.Empty);
             GUI.skin.label.normal.background = texEx;
             GUI.skin.label.border = new RectOffset(5, 5, 5, 5);
-            GUI.Label(new Rect((float)s_w * 0.1f, (float)s_h * 0.38f, (float)s_w * 0.26f, (float)s_h * 0.42f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.1f, s_h * 0.38f, s_w * 0.26f, s_h * 0.42f), string.Empty);
             GUI.skin = customSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.012);
+            GUI.skin.button.fontSize = (int)(s_w * 0.012);
             // When the model view is open, the screenshot texture from SetBackGround covers the
             // choices, so they are not drawn.
             if (templateClass.hideMission)
@@ -719,15 +719,15 @@ public class make_Mission : MonoBehaviour
             }
             GUI.skin = customSkin;
             GUI.skin.label.normal.background = texBG;
-            GUI.Label(new Rect(leftMargin + (float)s_w * 0.32f, (float)s_h * 0.36f, (float)s_w * 0.48f, (float)s_h * 0.46f), string.Empty);
+            GUI.Label(new Rect(leftMargin + s_w * 0.32f, s_h * 0.36f, s_w * 0.48f, s_h * 0.46f), string.Empty);
             GUI.skin = selectSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.025);
-            GUI.skin.button.padding = new RectOffset((int)((float)s_w * 0.02), (int)((float)s_w * 0.02), (int)((float)s_h * 0.02), 0);
+            GUI.skin.button.fontSize = (int)(s_w * 0.025);
+            GUI.skin.button.padding = new RectOffset((int)(s_w * 0.02), (int)(s_w * 0.02), (int)(s_h * 0.02), 0);
             GUI.skin.button.normal.background = exampleTex1;
             GUI.skin.button.hover.background = exampleTex1;
             GUI.skin.button.active.background = exampleTex1;
             GUI.skin.button.alignment = TextAnchor.UpperRight;
-            if (GUI.Button(new Rect((float)s_w * 0.41f, (float)s_h * 0.37f, (float)s_w * 0.225f, (float)s_h * 0.215f), "(1)"))
+            if (GUI.Button(new Rect(s_w * 0.41f, s_h * 0.37f, s_w * 0.225f, s_h * 0.215f), "(1)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(1);
@@ -735,7 +735,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex2;
             GUI.skin.button.hover.background = exampleTex2;
             GUI.skin.button.active.background = exampleTex2;
-            if (GUI.Button(new Rect((float)s_w * 0.645f, (float)s_h * 0.37f, (float)s_w * 0.225f, (float)s_h * 0.215f), "(2)"))
+            if (GUI.Button(new Rect(s_w * 0.645f, s_h * 0.37f, s_w * 0.225f, s_h * 0.215f), "(2)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(2);
@@ -743,7 +743,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex3;
             GUI.skin.button.hover.background = exampleTex3;
             GUI.skin.button.active.background = exampleTex3;
-            if (GUI.Button(new Rect((float)s_w * 0.41f, (float)s_h * 0.595f, (float)s_w * 0.225f, (float)s_h * 0.215f), "(3)"))
+            if (GUI.Button(new Rect(s_w * 0.41f, s_h * 0.595f, s_w * 0.225f, s_h * 0.215f), "(3)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(3);
@@ -751,7 +751,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex4;
             GUI.skin.button.hover.background = exampleTex4;
             GUI.skin.button.active.background = exampleTex4;
-            if (GUI.Button(new Rect((float)s_w * 0.645f, (float)s_h * 0.595f, (float)s_w * 0.225f, (float)s_h * 0.215f), "(4)"))
+            if (GUI.Button(new Rect(s_w * 0.645f, s_h * 0.595f, s_w * 0.225f, s_h * 0.215f), "(4)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(4);
@@ -765,11 +765,11 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.label.normal.background = selectPopUpBG;
                 GUI.Label(new Rect(0f, 0f, s_w, s_h), string.Empty);
                 GUI.enabled = true;
-                GUI.skin.label.fontSize = (int)((float)s_w * 0.02);
-                GUI.skin.box.fontSize = (int)((float)s_w * 0.02);
-                GUI.Box(new Rect((float)s_w * 0.32f, (float)s_h * 0.43f, (float)s_w * 0.36f, (float)s_h * 0.17f), selectStr);
+                GUI.skin.label.fontSize = (int)(s_w * 0.02);
+                GUI.skin.box.fontSize = (int)(s_w * 0.02);
+                GUI.Box(new Rect(s_w * 0.32f, s_h * 0.43f, s_w * 0.36f, s_h * 0.17f), selectStr);
                 GUI.skin = customSkin;
-                GUI.skin.button.fontSize = (int)((float)s_w * 0.015f);
+                GUI.skin.button.fontSize = (int)(s_w * 0.015f);
                 GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
                 GUI.skin.button.alignment = TextAnchor.MiddleCenter;
                 GUI.skin.button.fontStyle = FontStyle.Normal;
@@ -778,10 +778,10 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.contentOffset = new Vector2(0f, 0f);
                 GUI.skin.button.normal.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
                 GUI.skin.button.hover.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
-                if (GUI.Button(new Rect((float)s_w * 0.46f, (float)s_h * 0.53f, (float)s_w * 0.08f, (float)s_h * 0.05f), sql_class.getText("CONFIRM")))
+                if (GUI.Button(new Rect(s_w * 0.46f, s_h * 0.53f, s_w * 0.08f, s_h * 0.05f), sql_class.getText("CONFIRM")))
                 {
                     sql_class.buttonSound.Play();
-                    base.Invoke("buttonOn", 0.5f);
+                    Invoke("buttonOn", 0.5f);
                     if (templateClass.hideMission)
                     {
                         ShowModeling(false);
@@ -798,7 +798,7 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.fontStyle = FontStyle.Normal;
                 GUI.skin.button.normal.background = buttonNormal;
                 GUI.skin.button.hover.background = buttonOver;
-                GUI.skin.button.contentOffset = new Vector2((float)s_w * 0.004f, (float)(-(float)s_w) * 0.004f);
+                GUI.skin.button.contentOffset = new Vector2(s_w * 0.004f, -s_w * 0.004f);
             }
         }
         else if (sql_class.mission_type == 3)
@@ -807,32 +807,32 @@ public class make_Mission : MonoBehaviour
             GUI.enabled = sql_class.buttonEnable;
             GUI.skin = customSkin;
             GUI.skin.label.normal.background = texBG;
-            GUI.skin.label.fontSize = (int)((float)s_w * 0.02);
+            GUI.skin.label.fontSize = (int)(s_w * 0.02);
             GUI.skin.label.alignment = TextAnchor.MiddleCenter;
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.22f, (float)s_w - leftMargin * 2.5f, (float)s_h * 0.07f), sql_class.getText("SELECT_3D"));
-            GUI.skin.label.fontSize = (int)((float)s_w * 0.015);
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.29f, (float)s_w - leftMargin * 2.5f, (float)s_h * 0.05f), sql_class.getText("REFER_3D"));
-            GUI.Label(new Rect(leftMargin, (float)s_h * 0.36f, (float)s_w * 0.4f, (float)s_h * 0.46f), string.Empty);
+            GUI.Label(new Rect(leftMargin, s_h * 0.22f, s_w - leftMargin * 2.5f, s_h * 0.07f), sql_class.getText("SELECT_3D"));
+            GUI.skin.label.fontSize = (int)(s_w * 0.015);
+            GUI.Label(new Rect(leftMargin, s_h * 0.29f, s_w - leftMargin * 2.5f, s_h * 0.05f), sql_class.getText("REFER_3D"));
+            GUI.Label(new Rect(leftMargin, s_h * 0.36f, s_w * 0.4f, s_h * 0.46f), string.Empty);
             GUI.skin.label.normal.background = texEx;
             GUI.skin.label.border = new RectOffset(5, 5, 5, 5);
-            GUI.Label(new Rect((float)s_w * 0.1f, (float)s_h * 0.38f, (float)s_w * 0.36f, (float)s_h * 0.42f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.1f, s_h * 0.38f, s_w * 0.36f, s_h * 0.42f), string.Empty);
             GUI.skin = customSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.012);
+            GUI.skin.button.fontSize = (int)(s_w * 0.012);
             if (templateClass.hideMission)
             {
                 return;
             }
             GUI.skin = customSkin;
             GUI.skin.label.normal.background =  texBG;
-            GUI.Label(new Rect(leftMargin + (float)s_w * 0.42f, (float)s_h * 0.36f, (float)s_w * 0.38f, (float)s_h * 0.46f), string.Empty);
+            GUI.Label(new Rect(leftMargin + s_w * 0.42f, s_h * 0.36f, s_w * 0.38f, s_h * 0.46f), string.Empty);
             GUI.skin = selectSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.025);
-            GUI.skin.button.padding = new RectOffset((int)((float)s_w * 0.02), (int)((float)s_w * 0.02), (int)((float)s_h * 0.02), 0);
+            GUI.skin.button.fontSize = (int)(s_w * 0.025);
+            GUI.skin.button.padding = new RectOffset((int)(s_w * 0.02), (int)(s_w * 0.02), (int)(s_h * 0.02), 0);
             GUI.skin.button.normal.background = exampleTex1;
             GUI.skin.button.hover.background = exampleTex1;
             GUI.skin.button.active.background = exampleTex1;
             GUI.skin.button.alignment = TextAnchor.UpperRight;
-            if (GUI.Button(new Rect((float)s_w * 0.51f, (float)s_h * 0.37f, (float)s_w * 0.175f, (float)s_h * 0.215f), "(1)"))
+            if (GUI.Button(new Rect(s_w * 0.51f, s_h * 0.37f, s_w * 0.175f, s_h * 0.215f), "(1)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(1);
@@ -840,7 +840,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex2;
             GUI.skin.button.hover.background = exampleTex2;
             GUI.skin.button.active.background = exampleTex2;
-            if (GUI.Button(new Rect((float)s_w * 0.695f, (float)s_h * 0.37f, (float)s_w * 0.175f, (float)s_h * 0.215f), "(2)"))
+            if (GUI.Button(new Rect(s_w * 0.695f, s_h * 0.37f, s_w * 0.175f, s_h * 0.215f), "(2)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(2);
@@ -848,7 +848,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex3;
             GUI.skin.button.hover.background = exampleTex3;
             GUI.skin.button.active.background = exampleTex3;
-            if (GUI.Button(new Rect((float)s_w * 0.51f, (float)s_h * 0.595f, (float)s_w * 0.175f, (float)s_h * 0.215f), "(3)"))
+            if (GUI.Button(new Rect(s_w * 0.51f, s_h * 0.595f, s_w * 0.175f, s_h * 0.215f), "(3)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(3);
@@ -856,7 +856,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.normal.background = exampleTex4;
             GUI.skin.button.hover.background = exampleTex4;
             GUI.skin.button.active.background = exampleTex4;
-            if (GUI.Button(new Rect((float)s_w * 0.695f, (float)s_h * 0.595f, (float)s_w * 0.175f, (float)s_h * 0.215f), "(4)"))
+            if (GUI.Button(new Rect(s_w * 0.695f, s_h * 0.595f, s_w * 0.175f, s_h * 0.215f), "(4)"))
             {
                 sql_class.buttonSound.Play();
                 CheckSelect(4);
@@ -868,11 +868,11 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.label.normal.background = selectPopUpBG;
                 GUI.Label(new Rect(0f, 0f, s_w, s_h), string.Empty);
                 GUI.enabled = true;
-                GUI.skin.label.fontSize = (int)((float)s_w * 0.02);
-                GUI.skin.box.fontSize = (int)((float)s_w * 0.02);
-                GUI.Box(new Rect((float)s_w * 0.32f, (float)s_h * 0.43f, (float)s_w * 0.36f, (float)s_h * 0.17f), selectStr);
+                GUI.skin.label.fontSize = (int)(s_w * 0.02);
+                GUI.skin.box.fontSize = (int)(s_w * 0.02);
+                GUI.Box(new Rect(s_w * 0.32f, s_h * 0.43f, s_w * 0.36f, s_h * 0.17f), selectStr);
                 GUI.skin = customSkin;
-                GUI.skin.button.fontSize = (int)((float)s_w * 0.015f);
+                GUI.skin.button.fontSize = (int)(s_w * 0.015f);
                 GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
                 GUI.skin.button.alignment = TextAnchor.MiddleCenter;
                 GUI.skin.button.fontStyle = FontStyle.Normal;
@@ -881,10 +881,10 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.contentOffset = new Vector2(0f, 0f);
                 GUI.skin.button.normal.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
                 GUI.skin.button.hover.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
-                if (GUI.Button(new Rect((float)s_w * 0.46f, (float)s_h * 0.53f, (float)s_w * 0.08f, (float)s_h * 0.05f), sql_class.getText("CONFIRM")))
+                if (GUI.Button(new Rect(s_w * 0.46f, s_h * 0.53f, s_w * 0.08f, s_h * 0.05f), sql_class.getText("CONFIRM")))
                 {
                     sql_class.buttonSound.Play();
-                    base.Invoke("buttonOn", 0.5f);
+                    Invoke("buttonOn", 0.5f);
                     if (templateClass.hideMission)
                     {
                         ShowModeling(false);
@@ -901,7 +901,7 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.fontStyle = FontStyle.Normal;
                 GUI.skin.button.normal.background = buttonNormal;
                 GUI.skin.button.hover.background = buttonOver;
-                GUI.skin.button.contentOffset = new Vector2((float)s_w * 0.004f, (float)(-(float)s_w) * 0.004f);
+                GUI.skin.button.contentOffset = new Vector2(s_w * 0.004f, -s_w * 0.004f);
             }
         }
         else if (sql_class.mission_type == 2)
@@ -910,26 +910,26 @@ public class make_Mission : MonoBehaviour
             GUI.enabled = sql_class.buttonEnable;
             GUI.skin = customSkin;
             GUI.skin.label.normal.background = texBG;
-            GUI.skin.label.fontSize = (int)((float)s_w * 0.015);
+            GUI.skin.label.fontSize = (int)(s_w * 0.015);
             GUI.skin.label.alignment = TextAnchor.MiddleCenter;
-            GUI.Label(new Rect((float)s_w * 0.047f, (float)s_h * 0.17f, (float)s_w * 0.902f, (float)s_h * 0.04f), sql_class.mission3String);
+            GUI.Label(new Rect(s_w * 0.047f, s_h * 0.17f, s_w * 0.902f, s_h * 0.04f), sql_class.mission3String);
             GUI.skin.button.alignment = TextAnchor.MiddleCenter;
             GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
             GUI.skin.button.normal.background = buttonNormal;
             GUI.skin.button.hover.background = buttonOver;
-            GUI.skin.button.contentOffset = new Vector2((float)s_w * 0.004f, (float)(-(float)s_w) * 0.004f);
+            GUI.skin.button.contentOffset = new Vector2(s_w * 0.004f, -s_w * 0.004f);
             if (sql_class.language == "ko")
             {
-                GUI.skin.button.fontSize = (int)((float)s_w * 0.02);
+                GUI.skin.button.fontSize = (int)(s_w * 0.02);
             }
             else
             {
-                GUI.skin.button.fontSize = (int)((float)s_w * 0.017);
+                GUI.skin.button.fontSize = (int)(s_w * 0.017);
             }
             GUI.skin.button.fontStyle = FontStyle.Bold;
             // The 3D toggle is hidden while the keypad or the results are shown, so the model
             // cannot cover the answers.
-            if (!measureResultShow && measureClick == -1 && GUI.Button(new Rect(s_w / 2 - (float)s_w * 0.105f, (float)s_h * 0.84f, (float)s_w * 0.1f, (float)s_h * 0.1f), strModel))
+            if (!measureResultShow && measureClick == -1 && GUI.Button(new Rect(s_w / 2 - s_w * 0.105f, s_h * 0.84f, s_w * 0.1f, s_h * 0.1f), strModel))
             {
                 sql_class.buttonSound.Play();
                 if (templateClass.hideMission)
@@ -941,20 +941,20 @@ public class make_Mission : MonoBehaviour
                     ShowModeling(true);
                 }
             }
-            GUI.Label(new Rect((float)s_w * 0.047f, (float)s_h * 0.21f, (float)s_w * 0.411f, (float)s_h * 0.62f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.047f, s_h * 0.21f, s_w * 0.411f, s_h * 0.62f), string.Empty);
             GUI.skin.label.border = new RectOffset(5, 5, 5, 5);
             GUI.skin.label.normal.background = texEx;
-            GUI.Label(new Rect((float)s_w * 0.055f, (float)s_h * 0.22f, (float)s_w * 0.4f, (float)s_h * 0.6f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.055f, s_h * 0.22f, s_w * 0.4f, s_h * 0.6f), string.Empty);
             if (templateClass.hideMission)
             {
                 return;
             }
             GUI.skin.label.normal.background = texBG;
-            GUI.Label(new Rect((float)s_w * 0.458f, (float)s_h * 0.21f, (float)s_w * 0.491f, (float)s_h * 0.62f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.458f, s_h * 0.21f, s_w * 0.491f, s_h * 0.62f), string.Empty);
             GUI.skin.label.normal.background = exampleTex1;
-            GUI.Label(new Rect((float)s_w * 0.466f, (float)s_h * 0.22f, (float)s_w * 0.48f, (float)s_h * 0.6f), string.Empty);
+            GUI.Label(new Rect(s_w * 0.466f, s_h * 0.22f, s_w * 0.48f, s_h * 0.6f), string.Empty);
             GUI.skin = noBGButtonSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.015f);
+            GUI.skin.button.fontSize = (int)(s_w * 0.015f);
             GUI.skin.button.fontStyle = FontStyle.Bold;
             for (int i = 0; i < measureNumber; i++)
             {
@@ -973,7 +973,7 @@ public class make_Mission : MonoBehaviour
                 }
             }
             GUI.skin = customSkin;
-            GUI.skin.button.fontSize = (int)((float)s_w * 0.015f);
+            GUI.skin.button.fontSize = (int)(s_w * 0.015f);
             GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
             GUI.skin.button.alignment = TextAnchor.MiddleCenter;
             GUI.skin.button.fontStyle = FontStyle.Bold;
@@ -984,7 +984,7 @@ public class make_Mission : MonoBehaviour
             GUI.skin.button.hover.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
             if (measureClick > -1)
             {
-                if (GUI.Button(new Rect((float)s_w * 0.055f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "1"))
+                if (GUI.Button(new Rect(s_w * 0.055f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "1"))
                 {
                     sql_class.buttonSound.Play();
                     // Answers are limited to 5 characters. Symbols count as one character each.
@@ -993,7 +993,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "1";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.115f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "2"))
+                if (GUI.Button(new Rect(s_w * 0.115f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "2"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1001,7 +1001,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "2";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.175f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "3"))
+                if (GUI.Button(new Rect(s_w * 0.175f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "3"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1009,7 +1009,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "3";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.235f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "4"))
+                if (GUI.Button(new Rect(s_w * 0.235f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "4"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1017,7 +1017,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "4";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.295f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "5"))
+                if (GUI.Button(new Rect(s_w * 0.295f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "5"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1025,7 +1025,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "5";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.355f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "6"))
+                if (GUI.Button(new Rect(s_w * 0.355f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "6"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1033,7 +1033,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "6";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.415f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "7"))
+                if (GUI.Button(new Rect(s_w * 0.415f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "7"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1041,7 +1041,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "7";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.475f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "8"))
+                if (GUI.Button(new Rect(s_w * 0.475f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "8"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1049,7 +1049,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "8";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.535f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "9"))
+                if (GUI.Button(new Rect(s_w * 0.535f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "9"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1057,7 +1057,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "9";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.595f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "0"))
+                if (GUI.Button(new Rect(s_w * 0.595f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "0"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1065,7 +1065,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "0";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.655f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "˚"))
+                if (GUI.Button(new Rect(s_w * 0.655f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "˚"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1073,7 +1073,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "˚";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.715f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "R"))
+                if (GUI.Button(new Rect(s_w * 0.715f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "R"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1081,7 +1081,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "R";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.775f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "Φ"))
+                if (GUI.Button(new Rect(s_w * 0.775f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "Φ"))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length < 5)
@@ -1089,7 +1089,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] += "Φ";
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.835f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), backspace))
+                if (GUI.Button(new Rect(s_w * 0.835f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), backspace))
                 {
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length > 0)
@@ -1098,7 +1098,7 @@ public class make_Mission : MonoBehaviour
                         measureAnswer[measureClick] = measureAnswer[measureClick].Remove(j - 1);
                     }
                 }
-                if (GUI.Button(new Rect((float)s_w * 0.895f, (float)s_h * 0.84f, (float)s_w * 0.05f, (float)s_w * 0.05f), "EXIT"))
+                if (GUI.Button(new Rect(s_w * 0.895f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "EXIT"))
                 {
                     sql_class.buttonSound.Play();
                     measureClick = -1;
@@ -1109,7 +1109,7 @@ public class make_Mission : MonoBehaviour
                 GUI.skin.button.fontStyle = FontStyle.Normal;
                 GUI.skin.button.normal.background = buttonNormal;
                 GUI.skin.button.hover.background = buttonOver;
-                GUI.skin.button.contentOffset = new Vector2((float)s_w * 0.004f, (float)(-(float)s_w) * 0.004f);
+                GUI.skin.button.contentOffset = new Vector2(s_w * 0.004f, -s_w * 0.004f);
             }
             if (measureResultShow)
             {
@@ -1118,8 +1118,8 @@ public class make_Mission : MonoBehaviour
                     if (!measureResult[k])
                     {
                         GUI.skin.label.normal.background =  falseBG;
-                        GUI.skin.label.fontSize = (int)((float)s_w * 0.017);
-                        GUI.Label(new Rect(measureRect[k].x, measureRect[k].y, (float)s_w * 0.05f, (float)s_h * 0.04f), measureValue[k]);
+                        GUI.skin.label.fontSize = (int)(s_w * 0.017);
+                        GUI.Label(new Rect(measureRect[k].x, measureRect[k].y, s_w * 0.05f, s_h * 0.04f), measureValue[k]);
                     }
                 }
             }
@@ -1187,7 +1187,7 @@ public class make_Mission : MonoBehaviour
                     measureValue[measureNumber] = array[1];
                     // The rects are computed from the screen size at load time. They are not
                     // recomputed when OnGUI later refreshes s_w and s_h.
-                    measureRect[measureNumber] = new Rect((float)s_w * float.Parse(array[2]), (float)s_h * float.Parse(array[3]), (float)s_w * 0.05f, (float)s_h * 0.04f);
+                    measureRect[measureNumber] = new Rect(s_w * float.Parse(array[2]), s_h * float.Parse(array[3]), s_w * 0.05f, s_h * 0.04f);
                     measureNumber++;
                 }
             }
@@ -1211,16 +1211,16 @@ public class make_Mission : MonoBehaviour
         GUI.skin = popupSkin;
         GUI.skin.label.normal.background = selectPopUpBG;
         GUI.skin.label.normal.textColor = new Color(0.2f, 0.2f, 0.2f, 1f);
-        GUI.skin.label.fontSize = (int)((float)s_w * 0.013f);
-        GUI.skin.button.fontSize = (int)((float)s_w * 0.009f);
-        GUI.skin.button.padding = new RectOffset((int)((float)s_w * 0.006), (int)((float)s_w * 0.026), 0, 0);
+        GUI.skin.label.fontSize = (int)(s_w * 0.013f);
+        GUI.skin.button.fontSize = (int)(s_w * 0.009f);
+        GUI.skin.button.padding = new RectOffset((int)(s_w * 0.006), (int)(s_w * 0.026), 0, 0);
         GUI.skin.button.normal.background = buttonDropNormal;
         GUI.skin.button.hover.background = buttonDropOver;
         GUI.skin.label.alignment = TextAnchor.MiddleLeft;
-        GUI.Label(new Rect(leftMargin + (float)s_w * 0.01f, topMargin + (float)s_h * 0.02f, (float)s_w * 0.045f, (float)s_h * 0.04f), sql_class.getText("LINE_THICKNESS"));
-        GUI.Label(new Rect(leftMargin + (float)s_w * 0.058f, topMargin + (float)s_h * 0.02f, (float)s_w * 0.08f, (float)s_h * 0.04f), " :  " + widthString[widthInt]);
-        GUI.Label(new Rect(leftMargin + (float)s_w * 0.01f + configW / 2f, topMargin + (float)s_h * 0.02f, (float)s_w * 0.045f, (float)s_h * 0.04f), sql_class.getText("LINE_COLOR"));
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.058f + configW / 2f, topMargin + (float)s_h * 0.02f, (float)s_w * 0.08f, (float)s_h * 0.04f), colorBG[colorInt]))
+        GUI.Label(new Rect(leftMargin + s_w * 0.01f, topMargin + s_h * 0.02f, s_w * 0.045f, s_h * 0.04f), sql_class.getText("LINE_THICKNESS"));
+        GUI.Label(new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.02f, s_w * 0.08f, s_h * 0.04f), " :  " + widthString[widthInt]);
+        GUI.Label(new Rect(leftMargin + s_w * 0.01f + configW / 2f, topMargin + s_h * 0.02f, s_w * 0.045f, s_h * 0.04f), sql_class.getText("LINE_COLOR"));
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.02f, s_w * 0.08f, s_h * 0.04f), colorBG[colorInt]))
         {
             sql_class.buttonSound.Play();
             showpopup[1] = true;
@@ -1229,16 +1229,16 @@ public class make_Mission : MonoBehaviour
             once = true;
             sql_class.buttonEnable = false;
         }
-        GUI.Label(new Rect(leftMargin + (float)s_w * 0.01f, topMargin + (float)s_h * 0.07f, (float)s_w * 0.045f, (float)s_h * 0.04f), sql_class.getText("LINE_SHAPE"));
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.058f, topMargin + (float)s_h * 0.07f, (float)s_w * 0.08f, (float)s_h * 0.04f), lineBG[matInt]))
+        GUI.Label(new Rect(leftMargin + s_w * 0.01f, topMargin + s_h * 0.07f, s_w * 0.045f, s_h * 0.04f), sql_class.getText("LINE_SHAPE"));
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.07f, s_w * 0.08f, s_h * 0.04f), lineBG[matInt]))
         {
             sql_class.buttonSound.Play();
             showpopup[2] = true;
             once = true;
             sql_class.buttonEnable = false;
         }
-        GUI.Label(new Rect(leftMargin + (float)s_w * 0.01f + configW / 2f, topMargin + (float)s_h * 0.07f, (float)s_w * 0.045f, (float)s_h * 0.04f), sql_class.getText("LINE_TYPE"));
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.058f + configW / 2f, topMargin + (float)s_h * 0.07f, (float)s_w * 0.08f, (float)s_h * 0.04f), typeArray[typeInt]))
+        GUI.Label(new Rect(leftMargin + s_w * 0.01f + configW / 2f, topMargin + s_h * 0.07f, s_w * 0.045f, s_h * 0.04f), sql_class.getText("LINE_TYPE"));
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.07f, s_w * 0.08f, s_h * 0.04f), typeArray[typeInt]))
         {
             sql_class.buttonSound.Play();
             showpopup[3] = true;
@@ -1246,7 +1246,7 @@ public class make_Mission : MonoBehaviour
             sql_class.buttonEnable = false;
         }
         GUI.skin = customSkin;
-        GUI.skin.button.fontSize = (int)((float)s_w * 0.01f);
+        GUI.skin.button.fontSize = (int)(s_w * 0.01f);
         GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
         GUI.skin.button.alignment = TextAnchor.MiddleCenter;
         GUI.skin.button.fontStyle = FontStyle.Normal;
@@ -1259,7 +1259,7 @@ public class make_Mission : MonoBehaviour
         {
             GUI.enabled = false;
         }
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.01f, topMargin + (float)s_h * 0.12f, (configW - (float)s_w * 0.05f) / 4f, (float)s_h * 0.04f), strModel))
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.01f, topMargin + s_h * 0.12f, (configW - s_w * 0.05f) / 4f, s_h * 0.04f), strModel))
         {
             sql_class.buttonSound.Play();
             if (templateClass.hideMission)
@@ -1271,7 +1271,7 @@ public class make_Mission : MonoBehaviour
                 ShowModeling(true);
             }
         }
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.02f + (configW - (float)s_w * 0.05f) / 4f, topMargin + (float)s_h * 0.12f, (configW - (float)s_w * 0.04f) / 4f, (float)s_h * 0.04f), strPen))
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.02f + (configW - s_w * 0.05f) / 4f, topMargin + s_h * 0.12f, (configW - s_w * 0.04f) / 4f, s_h * 0.04f), strPen))
         {
             sql_class.buttonSound.Play();
             if (penBool)
@@ -1295,12 +1295,12 @@ public class make_Mission : MonoBehaviour
         {
             GUI.enabled = false;
         }
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.03f + (configW - (float)s_w * 0.05f) * 2f / 4f, topMargin + (float)s_h * 0.12f, (configW - (float)s_w * 0.05f) / 4f, (float)s_h * 0.04f), sql_class.getText("RESET")))
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.03f + (configW - s_w * 0.05f) * 2f / 4f, topMargin + s_h * 0.12f, (configW - s_w * 0.05f) / 4f, s_h * 0.04f), sql_class.getText("RESET")))
         {
             sql_class.buttonSound.Play();
             ResetLine(1);
         }
-        if (GUI.Button(new Rect(leftMargin + (float)s_w * 0.04f + (configW - (float)s_w * 0.05f) * 3f / 4f, topMargin + (float)s_h * 0.12f, (configW - (float)s_w * 0.05f) / 4f, (float)s_h * 0.04f), sql_class.getText("DELETE")))
+        if (GUI.Button(new Rect(leftMargin + s_w * 0.04f + (configW - s_w * 0.05f) * 3f / 4f, topMargin + s_h * 0.12f, (configW - s_w * 0.05f) / 4f, s_h * 0.04f), sql_class.getText("DELETE")))
         {
             sql_class.buttonSound.Play();
             ResetLine(2);
@@ -1311,15 +1311,15 @@ public class make_Mission : MonoBehaviour
         GUI.skin.button.fontStyle = FontStyle.Normal;
         GUI.skin.button.normal.background = buttonNormal;
         GUI.skin.button.hover.background = buttonOver;
-        GUI.skin.button.contentOffset = new Vector2((float)s_w * 0.004f, (float)(-(float)s_w) * 0.004f);
+        GUI.skin.button.contentOffset = new Vector2(s_w * 0.004f, -s_w * 0.004f);
         GUI.enabled = true;
         GUI.skin = popupSkin;
         GUI.skin.button.normal.background = buttonListNormal;
         GUI.skin.button.hover.background = buttonListOver;
-        GUI.skin.button.padding = new RectOffset((int)((float)s_w * 0.006), (int)((float)s_w * 0.006), 0, 0);
+        GUI.skin.button.padding = new RectOffset((int)(s_w * 0.006), (int)(s_w * 0.006), 0, 0);
         if (showpopup[0])
         {
-            Rect position = new Rect(leftMargin + (float)s_w * 0.058f, topMargin + (float)s_h * 0.06f, (float)s_w * 0.052f, (float)widthString.Length * (float)s_h * 0.04f);
+            Rect position = new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.06f, s_w * 0.052f, widthString.Length * s_h * 0.04f);
             GUI.Box(position, string.Empty);
             widthInt = GUI.SelectionGrid(position, widthInt, widthString, 1);
             if (GUI.changed)
@@ -1331,13 +1331,13 @@ public class make_Mission : MonoBehaviour
                 else
                 {
                     showpopup[0] = false;
-                    base.Invoke("buttonOn", 0.2f);
+                    Invoke("buttonOn", 0.2f);
                 }
             }
         }
         else if (showpopup[1])
         {
-            Rect position2 = new Rect(leftMargin + (float)s_w * 0.058f + configW / 2f, topMargin + (float)s_h * 0.06f, (float)s_w * 0.052f, (float)colorBG.Length * (float)s_h * 0.04f);
+            Rect position2 = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.06f, s_w * 0.052f, colorBG.Length * s_h * 0.04f);
             GUI.Box(position2, string.Empty);
             colorInt = GUI.SelectionGrid(position2, colorInt, colorBG, 1);
             if (GUI.changed)
@@ -1349,13 +1349,13 @@ public class make_Mission : MonoBehaviour
                 else
                 {
                     showpopup[1] = false;
-                    base.Invoke("buttonOn", 0.2f);
+                    Invoke("buttonOn", 0.2f);
                 }
             }
         }
         else if (showpopup[2])
         {
-            Rect position3 = new Rect(leftMargin + (float)s_w * 0.058f, topMargin + (float)s_h * 0.11f, (float)s_w * 0.052f, (float)lineBG.Length * (float)s_h * 0.04f);
+            Rect position3 = new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.11f, s_w * 0.052f, lineBG.Length * s_h * 0.04f);
             GUI.Box(position3, string.Empty);
             matInt = GUI.SelectionGrid(position3, matInt, lineBG, 1);
             // Choosing a line style also sets the matching default width (index 3, 1 or 0),
@@ -1385,13 +1385,13 @@ public class make_Mission : MonoBehaviour
                 else
                 {
                     showpopup[2] = false;
-                    base.Invoke("buttonOn", 0.2f);
+                    Invoke("buttonOn", 0.2f);
                 }
             }
         }
         if (showpopup[3])
         {
-            Rect position4 = new Rect(leftMargin + (float)s_w * 0.058f + configW / 2f, topMargin + (float)s_h * 0.11f, (float)s_w * 0.052f, typeArray.Length * (float)s_h * 0.06f);
+            Rect position4 = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.11f, s_w * 0.052f, typeArray.Length * s_h * 0.06f);
             GUI.Box(position4, string.Empty);
             typeInt = GUI.SelectionGrid(position4, typeInt, typeArray, 1);
             if (GUI.changed)
@@ -1403,7 +1403,7 @@ public class make_Mission : MonoBehaviour
                 else
                 {
                     showpopup[3] = false;
-                    base.Invoke("buttonOn", 0.2f);
+                    Invoke("buttonOn", 0.2f);
                 }
             }
         }
@@ -1682,10 +1682,10 @@ public class make_Mission : MonoBehaviour
             strModel = sql_class.getText("3D_OFF");
             if (sql_class.mission_type != 0)
             {
-                base.StartCoroutine(SetBackGround());
+                StartCoroutine(SetBackGround());
             }
             sql_class.GetSolidNum();
-            base.StartCoroutine(assetBundleLoad(sql_class.solidNum));
+            StartCoroutine(assetBundleLoad(sql_class.solidNum));
             if (sql_class.mission_type == 0)
             {
                 // Drawing missions hide the task at once, while the other modes hide it inside
@@ -1697,10 +1697,10 @@ public class make_Mission : MonoBehaviour
         {
             strModel = sql_class.getText("3D_ON");
             templateClass.hideMission = false;
-            UnityEngine.Object.Destroy(modeling);
+            Destroy(modeling);
             bundle = null;
             model_show = false;
-            base.guiTexture.enabled = false;
+            guiTexture.enabled = false;
             modelingCamera.enabled = false;
             model_setting = false;
             wireFrame = 0;
@@ -1721,21 +1721,21 @@ public class make_Mission : MonoBehaviour
         Rect bgRect;
         if (sql_class.mission_type == 1 || sql_class.mission_type == 3)
         {
-            bgRect = new Rect(leftMargin + (float)s_w * 0.34f, (float)s_h * 0.12f, (float)((int)((float)s_w * 0.57f)), (float)((int)((float)s_h * 0.62f)));
+            bgRect = new Rect(leftMargin + s_w * 0.34f, s_h * 0.12f, (int)(s_w * 0.57f), (int)(s_h * 0.62f));
         }
         else
         {
-            bgRect = new Rect((float)s_w * 0.46f, (float)s_h * 0.16f, (float)((int)((float)s_w * 0.495f)), (float)((int)((float)s_h * 0.64f)));
+            bgRect = new Rect(s_w * 0.46f, s_h * 0.16f, (int)(s_w * 0.495f), (int)(s_h * 0.64f));
         }
         // Integer width and height are required, because the texture size must match the area that
         // ReadPixels copies.
         Texture2D tex = new Texture2D((int)bgRect.width, (int)bgRect.height, TextureFormat.RGB24, false);
         tex.ReadPixels(bgRect, 0, 0);
         tex.Apply();
-        base.guiTexture.pixelInset = bgRect;
-        UnityEngine.Object.Destroy(base.guiTexture.texture);
-        base.guiTexture.texture = tex;
-        base.guiTexture.enabled = true;
+        guiTexture.pixelInset = bgRect;
+        Destroy(guiTexture.texture);
+        guiTexture.texture = tex;
+        guiTexture.enabled = true;
         templateClass.hideMission = true;
     }
 
@@ -1768,7 +1768,7 @@ public class make_Mission : MonoBehaviour
             sql_class.ConsoleMessage("Asset Bundle Load... : " + modelName);
             try
             {
-                modeling = (GameObject)UnityEngine.Object.Instantiate(bundle.Load("model_" + modelName, typeof(GameObject)) as GameObject);
+                modeling = (GameObject)Instantiate(bundle.Load("model_" + modelName, typeof(GameObject)) as GameObject);
             }
             catch
             {
@@ -1796,14 +1796,14 @@ public class make_Mission : MonoBehaviour
                     // Converts a screen anchor into a camera offset. Negating x and y moves the
                     // camera the opposite way, so the model appears at that spot: left side for
                     // drawing missions, right side otherwise.
-                    Vector3 wpos = modelingCamera.ScreenToWorldPoint(new Vector3((float)s_w * 0.23f, (float)s_h * 0.42f, 0f));
+                    Vector3 wpos = modelingCamera.ScreenToWorldPoint(new Vector3(s_w * 0.23f, s_h * 0.42f, 0f));
                     modelingPosition = wpos - new Vector3(-100f, 100f, 0f);
                     modelingPosition.x = -modelingPosition.x;
                     modelingPosition.y = -modelingPosition.y;
                 }
                 else
                 {
-                    Vector3 wpos = modelingCamera.ScreenToWorldPoint(new Vector3((float)s_w * 0.7f, (float)s_h * 0.5f, 0f));
+                    Vector3 wpos = modelingCamera.ScreenToWorldPoint(new Vector3(s_w * 0.7f, s_h * 0.5f, 0f));
                     modelingPosition = wpos - new Vector3(-100f, 100f, 0f);
                     modelingPosition.x = -modelingPosition.x;
                     modelingPosition.y = -modelingPosition.y;
@@ -1877,10 +1877,10 @@ public class make_Mission : MonoBehaviour
     /// </summary>
     private void settingWindow(int windowID)
     {
-        float num = (float)s_w * 0.01f;
-        float num2 = (float)s_h * 0.04f;
+        float num = s_w * 0.01f;
+        float num2 = s_h * 0.04f;
         float num3 = (windowRect.width - num * 2f) / 10f;
-        GUI.skin.button.fontSize = (int)((float)s_w * 0.02);
+        GUI.skin.button.fontSize = (int)(s_w * 0.02);
         // Each preset sets the orbit angles (yaw, pitch). Top looks down at pitch 90, and the
         // sides turn yaw by ±90 or 180.
         if (GUI.Button(new Rect(num, num2, num3 * 0.9f, num3 * 0.9f), modelTop))
