@@ -360,7 +360,7 @@ public class menu_Report : MonoBehaviour
 		
 		line[index].Draw();
 		// Called after Draw, as the line style requires the drawn line.
-		line[index].SetTextureScale((float)10, 0.5f);
+		line[index].SetTextureScale(10f, 0.5f);
 		index ++;
 	}
 	

@@ -102,60 +102,60 @@ public class menu_template : MonoBehaviour {
 		bgImage.pixelInset = new Rect(0,0,s_w,s_h);		
 		if(!reportClass.showReport){
 			if(sql_class.mission_type == 0 || sql_class.mission_type == 4){
-				leftmargin = s_w*(float)0.05;
-				topmargin = s_h*(float)0.09;
-				columW = s_w*(float)0.964;
-				columH = s_h*(float)0.94;
-				lineH = s_h*(float)0.06;
-				box1W = s_w*(float)0.16;
-				box2W = s_w*(float)0.22;
-				gridLeftMargin = s_w*(float)0.42;
-				gridRightMargin = s_w*(float)0.12;
-				gridTopMargin = s_h*(float)0.25;
-				gridBottomMargin = s_h*(float)0.22;					
+				leftmargin = s_w*0.05f;
+				topmargin = s_h*0.09f;
+				columW = s_w*0.964f;
+				columH = s_h*0.94f;
+				lineH = s_h*0.06f;
+				box1W = s_w*0.16f;
+				box2W = s_w*0.22f;
+				gridLeftMargin = s_w*0.42f;
+				gridRightMargin = s_w*0.12f;
+				gridTopMargin = s_h*0.25f;
+				gridBottomMargin = s_h*0.22f;					
 				bgImage.texture = missionBGBox;
 			}
 			else if(sql_class.mission_type == 2){
-				leftmargin = s_w*(float)0.05;
-				topmargin = s_h*(float)0.07;
-				columW = s_w*(float)0.964;
-				columH = s_h*(float)0.94;
-				lineH = s_h*(float)0.06;
-				box1W = s_w*(float)0.16;
-				box2W = s_w*(float)0.22;
-				gridLeftMargin = s_w*(float)0.42;
-				gridRightMargin = s_w*(float)0.12;
-				gridTopMargin = s_h*(float)0.25;
-				gridBottomMargin = s_h*(float)0.22;					
+				leftmargin = s_w*0.05f;
+				topmargin = s_h*0.07f;
+				columW = s_w*0.964f;
+				columH = s_h*0.94f;
+				lineH = s_h*0.06f;
+				box1W = s_w*0.16f;
+				box2W = s_w*0.22f;
+				gridLeftMargin = s_w*0.42f;
+				gridRightMargin = s_w*0.12f;
+				gridTopMargin = s_h*0.25f;
+				gridBottomMargin = s_h*0.22f;					
 				bgImage.texture = missionFillBG;
 			}
 			else{
-				leftmargin = s_w*(float)0.05;
-				topmargin = s_h*(float)0.09;
-				columW = s_w*(float)0.964;
-				columH = s_h*(float)0.94;
-				lineH = s_h*(float)0.06;
-				box1W = s_w*(float)0.16;
-				box2W = s_w*(float)0.22;
-				gridLeftMargin = s_w*(float)0.42;
-				gridRightMargin = s_w*(float)0.12;
-				gridTopMargin = s_h*(float)0.25;
-				gridBottomMargin = s_h*(float)0.22;					
+				leftmargin = s_w*0.05f;
+				topmargin = s_h*0.09f;
+				columW = s_w*0.964f;
+				columH = s_h*0.94f;
+				lineH = s_h*0.06f;
+				box1W = s_w*0.16f;
+				box2W = s_w*0.22f;
+				gridLeftMargin = s_w*0.42f;
+				gridRightMargin = s_w*0.12f;
+				gridTopMargin = s_h*0.25f;
+				gridBottomMargin = s_h*0.22f;					
 				bgImage.texture = missionBG;
 			}
 		}
 		else if(reportClass.showReport){
-			leftmargin = s_w*(float)0.106;
-			topmargin = s_h*(float)0.15;
-			columW = s_w*(float)0.964;
-			columH = s_h*(float)0.94;
-			lineH = s_h*(float)0.06;
-			box1W = s_w*(float)0.16;
-			box2W = s_w*(float)0.22;
-			gridLeftMargin = s_w*(float)0.42;
-			gridRightMargin = s_w*(float)0.12;
-			gridTopMargin = s_h*(float)0.25;
-			gridBottomMargin = s_h*(float)0.22;					
+			leftmargin = s_w*0.106f;
+			topmargin = s_h*0.15f;
+			columW = s_w*0.964f;
+			columH = s_h*0.94f;
+			lineH = s_h*0.06f;
+			box1W = s_w*0.16f;
+			box2W = s_w*0.22f;
+			gridLeftMargin = s_w*0.42f;
+			gridRightMargin = s_w*0.12f;
+			gridTopMargin = s_h*0.25f;
+			gridBottomMargin = s_h*0.22f;					
 			bgImage.texture = reportBG;				
 		}
 		// Any re-layout leaves the result line view, so the CHECK button shows again.
@@ -193,32 +193,32 @@ public class menu_template : MonoBehaviour {
 			GUI.skin = customSkin;
 			GUI.skin.label.normal.background = null;
 			if(sql_class.language == "ko")
-				GUI.skin.label.fontSize = (int)((float)s_w*(float)0.022);
+				GUI.skin.label.fontSize = (int)(s_w*0.022f);
 			else
-				GUI.skin.label.fontSize = (int)((float)s_w*(float)0.020);			
+				GUI.skin.label.fontSize = (int)(s_w*0.020f);			
 			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 			GUI.skin.label.fontStyle = FontStyle.Bold;
 			GUI.skin.label.normal.textColor = titleColor;
 			GUI.Label(new Rect(leftmargin, topmargin, box1W, lineH*2), sql_class.mission0String);
-			GUI.skin.label.fontSize = (int)((float)s_w*(float)0.015);
+			GUI.skin.label.fontSize = (int)(s_w*0.015f);
 			GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 			GUI.skin.label.normal.textColor = new Color(0.1f,0.1f,0.1f,1);
 			if(!reportClass.showReport){
 				GUI.Label(new Rect(leftmargin + box1W, topmargin, s_w - leftmargin*2 - box1W - box2W, lineH), "  " + sql_class.mission1String);
 				if(sql_class.language == "en")
-					GUI.skin.label.fontSize = (int)((float)s_w*(float)0.012);	
+					GUI.skin.label.fontSize = (int)(s_w*0.012f);	
 				else
-					GUI.skin.label.fontSize = (int)((float)s_w*(float)0.015);			
+					GUI.skin.label.fontSize = (int)(s_w*0.015f);			
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.Label(new Rect(leftmargin + box1W, topmargin + lineH, s_w - leftmargin*2 - box1W - box2W, lineH), "  " + sql_class.mission2String);
-				GUI.skin.label.fontSize = (int)((float)s_w*(float)0.015);
+				GUI.skin.label.fontSize = (int)(s_w*0.015f);
 				GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 				GUI.Label(new Rect(s_w - leftmargin - box2W, topmargin, box2W - leftmargin, lineH), sql_class.trainingCurrentNum + sql_class.getText("EXERCISE"));
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.Label(new Rect(s_w - leftmargin - box2W, topmargin + lineH, box2W - leftmargin, lineH), sql_class.getText("DURATION") + tTimeStr);
 				if(sql_class.mission3String != string.Empty && sql_class.mission_type == 0 && showReportLine == false){
-					GUI.skin.label.fontSize = (int)((float)s_w*(float)0.013);
+					GUI.skin.label.fontSize = (int)(s_w*0.013f);
 					GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 					GUI.skin.label.normal.background = textBG;
 					GUI.Label(new Rect(gridLeftMargin, topmargin + lineH*2.45f, s_w - gridLeftMargin - gridRightMargin, lineH), sql_class.mission3String);
@@ -227,11 +227,11 @@ public class menu_template : MonoBehaviour {
 			}
 			else if(reportClass.showReport){
 				GUI.Label(new Rect(leftmargin + box1W, topmargin, s_w - leftmargin*2 - box1W*1.24f, lineH), "  " + sql_class.mission1String);
-				GUI.skin.label.fontSize = (int)((float)s_w*(float)0.015);		
+				GUI.skin.label.fontSize = (int)(s_w*0.015f);		
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.Label(new Rect(leftmargin + box1W, topmargin + lineH, s_w - leftmargin*2 - box1W*1.24f, lineH), "  " + sql_class.mission2String);
-				GUI.skin.label.fontSize = (int)((float)s_w*(float)0.015);		
+				GUI.skin.label.fontSize = (int)(s_w*0.015f);		
 				
 			}
 			
@@ -245,11 +245,11 @@ public class menu_template : MonoBehaviour {
 				GUI.skin.button.padding = new RectOffset(0,0,0,0);
 				GUI.skin.button.normal.background = buttonNormal;
 				GUI.skin.button.hover.background = buttonOver;
-				GUI.skin.button.contentOffset = new Vector2((float)s_w*(float)0.004, -(float)s_w*(float)0.004);
+				GUI.skin.button.contentOffset = new Vector2(s_w*0.004f, -s_w*0.004f);
 				if(sql_class.language == "ko")
-					GUI.skin.button.fontSize = (int)((float)s_w*(float)0.020);
+					GUI.skin.button.fontSize = (int)(s_w*0.020f);
 				else
-					GUI.skin.button.fontSize = (int)((float)s_w*(float)0.017);			
+					GUI.skin.button.fontSize = (int)(s_w*0.017f);			
 				GUI.skin.button.fontStyle = FontStyle.Bold;							
 				if(!showReportLine){
 					// Mission types 1 and 3 return here, which draws no navigation buttons and no
@@ -259,7 +259,7 @@ public class menu_template : MonoBehaviour {
 					
 					if(sql_class.mission_type == 2){
 						if(!missionClass.measureResultShow){
-							if(GUI.Button(new Rect(s_w/2 + (float)s_w*(float)0.005, (float)s_h*(float)0.84, (float)s_w*(float)0.1, (float)s_h*(float)0.1), sql_class.getText("CHECK"))) {
+							if(GUI.Button(new Rect(s_w/2 + s_w*0.005f, s_h*0.84f, s_w*0.1f, s_h*0.1f), sql_class.getText("CHECK"))) {
 								sql_class.buttonSound.Play();
 								sql_class.buttonEnable = false;
 								Invoke("buttonOn", 0.5f);
@@ -267,7 +267,7 @@ public class menu_template : MonoBehaviour {
 							}
 						}
 						else{
-							if(GUI.Button(new Rect(s_w/2 - (float)s_w*(float)0.05, (float)s_h*(float)0.84, (float)s_w*(float)0.1, (float)s_h*(float)0.1), sql_class.getText("CONFIRM"))) {
+							if(GUI.Button(new Rect(s_w/2 - s_w*0.05f, s_h*0.84f, s_w*0.1f, s_h*0.1f), sql_class.getText("CONFIRM"))) {
 								sql_class.buttonSound.Play();
 								sql_class.buttonEnable = false;
 								Invoke("buttonOn", 0.5f);
@@ -276,7 +276,7 @@ public class menu_template : MonoBehaviour {
 						}
 					}
 					else{
-						if(GUI.Button(new Rect(s_w/2 - (float)s_w*(float)0.07, (float)s_h*(float)0.79, (float)s_w*(float)0.14, (float)s_h*(float)0.08), sql_class.getText("CHECK"))) {
+						if(GUI.Button(new Rect(s_w/2 - s_w*0.07f, s_h*0.79f, s_w*0.14f, s_h*0.08f), sql_class.getText("CHECK"))) {
 							sql_class.buttonSound.Play();
 							missionClass.Training_time();
 							sql_class.buttonEnable = false;
@@ -286,16 +286,16 @@ public class menu_template : MonoBehaviour {
 						}
 					}
 					
-					GUI.skin.button.fontSize = (int)((float)s_w*(float)0.016);		
+					GUI.skin.button.fontSize = (int)(s_w*0.016f);		
 					// PREVIOUS is disabled on the first exercise. GUI.enabled is restored after
 					// the buttons.
 					if(sql_class.trainingCurrentNum == 1)
 						GUI.enabled = false;
 					GUI.skin.button.alignment = TextAnchor.MiddleRight;
-					GUI.skin.button.contentOffset = new Vector2(-(float)s_w*(float)0.010, -(float)s_w*(float)0.004);
-					GUI.skin.button.padding = new RectOffset((int)((float)s_w*(float)0.025), 0, 0, 0);
+					GUI.skin.button.contentOffset = new Vector2(-s_w*0.010f, -s_w*0.004f);
+					GUI.skin.button.padding = new RectOffset((int)(s_w*0.025f), 0, 0, 0);
 					if(sql_class.mission_type == 2){
-						if(GUI.Button(new Rect((float)s_w*(float)0.67, (float)s_h*(float)0.84, (float)s_w*(float)0.07, (float)s_h*(float)0.065), sql_class.getText("PREVIOUS"))) {
+						if(GUI.Button(new Rect(s_w*0.67f, s_h*0.84f, s_w*0.07f, s_h*0.065f), sql_class.getText("PREVIOUS"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -308,7 +308,7 @@ public class menu_template : MonoBehaviour {
 						}
 					}
 					else{
-						if(GUI.Button(new Rect((float)s_w*(float)0.67, (float)s_h*(float)0.80, (float)s_w*(float)0.07, (float)s_h*(float)0.065), sql_class.getText("PREVIOUS"))) {
+						if(GUI.Button(new Rect(s_w*0.67f, s_h*0.80f, s_w*0.07f, s_h*0.065f), sql_class.getText("PREVIOUS"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -324,18 +324,18 @@ public class menu_template : MonoBehaviour {
 					GUI.skin.label.fontStyle = FontStyle.Bold;
 					GUI.skin.label.alignment = TextAnchor.MiddleRight;
 					if(sql_class.mission_type == 2){
-						GUI.Label(new Rect((float)s_w*(float)0.74, (float)s_h*(float)0.835, (float)s_w*(float)0.060, (float)s_h*(float)0.065), sql_class.trainingCurrentNum + " / " + sql_class.missionMaxNum);
+						GUI.Label(new Rect(s_w*0.74f, s_h*0.835f, s_w*0.060f, s_h*0.065f), sql_class.trainingCurrentNum + " / " + sql_class.missionMaxNum);
 					}
 					else{
-						GUI.Label(new Rect((float)s_w*(float)0.74, (float)s_h*(float)0.795, (float)s_w*(float)0.060, (float)s_h*(float)0.065), sql_class.trainingCurrentNum + " / " + sql_class.missionMaxNum);
+						GUI.Label(new Rect(s_w*0.74f, s_h*0.795f, s_w*0.060f, s_h*0.065f), sql_class.trainingCurrentNum + " / " + sql_class.missionMaxNum);
 					}
 					GUI.skin.button.normal.background = buttonNextNormal;
 					GUI.skin.button.hover.background = buttonNextOver;
 					GUI.skin.button.alignment = TextAnchor.MiddleLeft;
-					GUI.skin.button.contentOffset = new Vector2((float)s_w*(float)0.010, -(float)s_w*(float)0.004);
-					GUI.skin.button.padding = new RectOffset(0, (int)((float)s_w*(float)0.025), 0, 0);
+					GUI.skin.button.contentOffset = new Vector2(s_w*0.010f, -s_w*0.004f);
+					GUI.skin.button.padding = new RectOffset(0, (int)(s_w*0.025f), 0, 0);
 					if(sql_class.mission_type == 2){
-						if(GUI.Button(new Rect((float)s_w*(float)0.8, (float)s_h*(float)0.84, (float)s_w*(float)0.070, (float)s_h*(float)0.065), sql_class.getText("NEXT"))) {
+						if(GUI.Button(new Rect(s_w*0.8f, s_h*0.84f, s_w*0.070f, s_h*0.065f), sql_class.getText("NEXT"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -345,7 +345,7 @@ public class menu_template : MonoBehaviour {
 						}			
 					}
 					else{
-						if(GUI.Button(new Rect((float)s_w*(float)0.8, (float)s_h*(float)0.80, (float)s_w*(float)0.070, (float)s_h*(float)0.065), sql_class.getText("NEXT"))) {
+						if(GUI.Button(new Rect(s_w*0.8f, s_h*0.80f, s_w*0.070f, s_h*0.065f), sql_class.getText("NEXT"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -382,7 +382,7 @@ public class menu_template : MonoBehaviour {
 					// On the last exercise only ASSESSMENT is offered, centred, because there is
 					// no next one to go to.
 					if(sql_class.trainingCurrentNum != sql_class.missionMaxNum) {
-						if(GUI.Button(new Rect(s_w/2 - (float)s_w*(float)0.145, (float)s_h*(float)0.79, (float)s_w*(float)0.14, (float)s_h*(float)0.08), sql_class.getText("ASSESSMENT"))) {
+						if(GUI.Button(new Rect(s_w/2 - s_w*0.145f, s_h*0.79f, s_w*0.14f, s_h*0.08f), sql_class.getText("ASSESSMENT"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -391,7 +391,7 @@ public class menu_template : MonoBehaviour {
 							missionClass.CheckReport(true);			
 							SetOutLine();		
 						}
-						if(GUI.Button(new Rect(s_w/2 + (float)s_w*(float)0.005, (float)s_h*(float)0.79, (float)s_w*(float)0.14, (float)s_h*(float)0.08), sql_class.getText("NEXT"))) {
+						if(GUI.Button(new Rect(s_w/2 + s_w*0.005f, s_h*0.79f, s_w*0.14f, s_h*0.08f), sql_class.getText("NEXT"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
@@ -402,7 +402,7 @@ public class menu_template : MonoBehaviour {
 						}
 					}
 					else {
-						if(GUI.Button(new Rect(s_w/2 - (float)s_w*(float)0.07, (float)s_h*(float)0.78, (float)s_w*(float)0.14, (float)s_h*(float)0.08), sql_class.getText("ASSESSMENT"))) {
+						if(GUI.Button(new Rect(s_w/2 - s_w*0.07f, s_h*0.78f, s_w*0.14f, s_h*0.08f), sql_class.getText("ASSESSMENT"))) {
 							sql_class.buttonSound.Play();
 							if(hideMission)
 								missionClass.ShowModeling(false);
