@@ -301,9 +301,9 @@ public class make_Mission : MonoBehaviour
             // The camera orbits the model, which is placed at (-100,100,0) away from the drawing
             // scene. Rotating the offset around that point keeps the model centred while the view
             // turns.
-            Vector3 _position = rotation * modelingPosition + new Vector3(-100f, 100f, 0f);
+            Vector3 position = rotation * modelingPosition + new Vector3(-100f, 100f, 0f);
             modelingCamera.transform.rotation = rotation;
-            modelingCamera.transform.position = _position;
+            modelingCamera.transform.position = position;
         }
         else if (sql_class.mission_type == 0 || sql_class.mission_type == 4)
         {
@@ -1094,8 +1094,7 @@ public class make_Mission : MonoBehaviour
                     sql_class.buttonSound.Play();
                     if (measureAnswer[measureClick].Length > 0)
                     {
-                        int j = measureAnswer[measureClick].Length;
-                        measureAnswer[measureClick] = measureAnswer[measureClick].Remove(j - 1);
+                        measureAnswer[measureClick] = measureAnswer[measureClick].Remove(measureAnswer[measureClick].Length - 1);
                     }
                 }
                 if (GUI.Button(new Rect(s_w * 0.895f, s_h * 0.84f, s_w * 0.05f, s_w * 0.05f), "EXIT"))
@@ -1167,27 +1166,24 @@ public class make_Mission : MonoBehaviour
             stringReader = new System.IO.StringReader(textAsset.text);
             while (true)
             {
-                string text2 = stringReader.ReadLine();
-                if (text2 == null)
+                string lineText = stringReader.ReadLine();
+                if (lineText == null)
                 {
                     break;
                 }
-                string[] array = text2.Split(new char[]
-                {
-                    ' '
-                });
+                string[] fields = lineText.Split(' ');
                 // int.Parse throws on a blank or malformed line, and the arrays overflow past 30
                 // matching lines.
-                if (int.Parse(array[0]) == sql_class.trainingCurrentNum)
+                if (int.Parse(fields[0]) == sql_class.trainingCurrentNum)
                 {
                     // In the stored value, 'a' stands for Φ and 'b' for ˚. This lets answers typed
                     // on the keypad, which inserts the symbols directly, compare equal.
-                    array[1] = array[1].Replace("a", "Φ");
-                    array[1] = array[1].Replace("b", "˚");
-                    measureValue[measureNumber] = array[1];
+                    fields[1] = fields[1].Replace("a", "Φ");
+                    fields[1] = fields[1].Replace("b", "˚");
+                    measureValue[measureNumber] = fields[1];
                     // The rects are computed from the screen size at load time. They are not
                     // recomputed when OnGUI later refreshes s_w and s_h.
-                    measureRect[measureNumber] = new Rect(s_w * float.Parse(array[2]), s_h * float.Parse(array[3]), s_w * 0.05f, s_h * 0.04f);
+                    measureRect[measureNumber] = new Rect(s_w * float.Parse(fields[2]), s_h * float.Parse(fields[3]), s_w * 0.05f, s_h * 0.04f);
                     measureNumber++;
                 }
             }
@@ -1337,9 +1333,9 @@ public class make_Mission : MonoBehaviour
         }
         else if (showpopup[1])
         {
-            Rect position2 = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.06f, s_w * 0.052f, colorBG.Length * s_h * 0.04f);
-            GUI.Box(position2, string.Empty);
-            colorInt = GUI.SelectionGrid(position2, colorInt, colorBG, 1);
+            Rect position = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.06f, s_w * 0.052f, colorBG.Length * s_h * 0.04f);
+            GUI.Box(position, string.Empty);
+            colorInt = GUI.SelectionGrid(position, colorInt, colorBG, 1);
             if (GUI.changed)
             {
                 if (once)
@@ -1355,9 +1351,9 @@ public class make_Mission : MonoBehaviour
         }
         else if (showpopup[2])
         {
-            Rect position3 = new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.11f, s_w * 0.052f, lineBG.Length * s_h * 0.04f);
-            GUI.Box(position3, string.Empty);
-            matInt = GUI.SelectionGrid(position3, matInt, lineBG, 1);
+            Rect position = new Rect(leftMargin + s_w * 0.058f, topMargin + s_h * 0.11f, s_w * 0.052f, lineBG.Length * s_h * 0.04f);
+            GUI.Box(position, string.Empty);
+            matInt = GUI.SelectionGrid(position, matInt, lineBG, 1);
             // Choosing a line style also sets the matching default width (index 3, 1 or 0),
             // because this runs every frame while the popup is open.
             if (matInt == 0)
@@ -1391,9 +1387,9 @@ public class make_Mission : MonoBehaviour
         }
         if (showpopup[3])
         {
-            Rect position4 = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.11f, s_w * 0.052f, typeArray.Length * s_h * 0.06f);
-            GUI.Box(position4, string.Empty);
-            typeInt = GUI.SelectionGrid(position4, typeInt, typeArray, 1);
+            Rect position = new Rect(leftMargin + s_w * 0.058f + configW / 2f, topMargin + s_h * 0.11f, s_w * 0.052f, typeArray.Length * s_h * 0.06f);
+            GUI.Box(position, string.Empty);
+            typeInt = GUI.SelectionGrid(position, typeInt, typeArray, 1);
             if (GUI.changed)
             {
                 if (once)
@@ -1419,7 +1415,7 @@ public class make_Mission : MonoBehaviour
     /// </summary>
     private void CheckSelect(int selectNum)
     {
-        int[] array = new int[]
+        int[] answers = new int[]
         {
             4,
             1,
@@ -1432,7 +1428,7 @@ public class make_Mission : MonoBehaviour
             1,
             2
         };
-        if (selectNum == array[sql_class.trainingCurrentNum - 1])
+        if (selectNum == answers[sql_class.trainingCurrentNum - 1])
         {
             passSound.Play();
             // selectPopUp 1 means correct and 2 means wrong. Only a correct answer advances the
@@ -1500,18 +1496,18 @@ public class make_Mission : MonoBehaviour
                         // merged.
                         if (linePointArray1[i] == linePointArray0[j] && linePointArray0[i] != linePointArray1[j])
                         {
-                            float x = linePointArray1[i].x;
-                            float y = linePointArray1[i].y;
-                            float x2 = linePointArray0[i].x;
-                            float y2 = linePointArray0[i].y;
-                            float x3 = linePointArray1[j].x;
-                            float y3 = linePointArray1[j].y;
+                            float jointX = linePointArray1[i].x;
+                            float jointY = linePointArray1[i].y;
+                            float startX = linePointArray0[i].x;
+                            float startY = linePointArray0[i].y;
+                            float endX = linePointArray1[j].x;
+                            float endY = linePointArray1[j].y;
                             // Collinearity test for a shared endpoint. Both sides are truncated to
                             // int, so nearly parallel segments within about one unit still merge.
-                            // For example, with y - y2 = 10.4 and a predicted 10.9, both truncate
-                            // to 10 and match. The second clause catches two vertical segments,
-                            // where x3 - x2 would be zero.
-                            if ((int)(y - y2) == (int)((y3 - y2) / (x3 - x2) * (x - x2)) || (x == x2 && x3 == x2))
+                            // For example, with jointY - startY = 10.4 and a predicted 10.9, both
+                            // truncate to 10 and match. The second clause catches two vertical
+                            // segments, where endX - startX would be zero.
+                            if ((int)(jointY - startY) == (int)((endY - startY) / (endX - startX) * (jointX - startX)) || (jointX == startX && endX == startX))
                             {
                                 linePointArray1[i].x = linePointArray1[j].x;
                                 linePointArray1[i].y = linePointArray1[j].y;
@@ -1523,13 +1519,13 @@ public class make_Mission : MonoBehaviour
                         }
                         else if (linePointArray1[i] == linePointArray1[j] && linePointArray0[i] != linePointArray0[j])
                         {
-                            float x4 = linePointArray1[i].x;
-                            float y4 = linePointArray1[i].y;
-                            float x5 = linePointArray0[i].x;
-                            float y5 = linePointArray0[i].y;
-                            float x6 = linePointArray0[j].x;
-                            float y6 = linePointArray0[j].y;
-                            if ((int)(y4 - y5) == (int)((y6 - y5) / (x6 - x5) * (x4 - x5)) || (x4 == x5 && x6 == x5))
+                            float jointX = linePointArray1[i].x;
+                            float jointY = linePointArray1[i].y;
+                            float startX = linePointArray0[i].x;
+                            float startY = linePointArray0[i].y;
+                            float endX = linePointArray0[j].x;
+                            float endY = linePointArray0[j].y;
+                            if ((int)(jointY - startY) == (int)((endY - startY) / (endX - startX) * (jointX - startX)) || (jointX == startX && endX == startX))
                             {
                                 linePointArray1[i].x = linePointArray0[j].x;
                                 linePointArray1[i].y = linePointArray0[j].y;
@@ -1539,13 +1535,13 @@ public class make_Mission : MonoBehaviour
                         }
                         else if (linePointArray0[i] == linePointArray0[j] && linePointArray1[i] != linePointArray1[j])
                         {
-                            float x7 = linePointArray0[i].x;
-                            float y7 = linePointArray0[i].y;
-                            float x8 = linePointArray1[i].x;
-                            float y8 = linePointArray1[i].y;
-                            float x9 = linePointArray1[j].x;
-                            float y9 = linePointArray1[j].y;
-                            if ((int)(y7 - y8) == (int)((y9 - y8) / (x9 - x8) * (x7 - x8)) || (x7 == x8 && x9 == x8))
+                            float jointX = linePointArray0[i].x;
+                            float jointY = linePointArray0[i].y;
+                            float startX = linePointArray1[i].x;
+                            float startY = linePointArray1[i].y;
+                            float endX = linePointArray1[j].x;
+                            float endY = linePointArray1[j].y;
+                            if ((int)(jointY - startY) == (int)((endY - startY) / (endX - startX) * (jointX - startX)) || (jointX == startX && endX == startX))
                             {
                                 linePointArray0[i].x = linePointArray1[j].x;
                                 linePointArray0[i].y = linePointArray1[j].y;
@@ -1555,13 +1551,13 @@ public class make_Mission : MonoBehaviour
                         }
                         else if (linePointArray0[i] == linePointArray1[j] && linePointArray1[i] != linePointArray0[j])
                         {
-                            float x10 = linePointArray0[i].x;
-                            float y10 = linePointArray0[i].y;
-                            float x11 = linePointArray1[i].x;
-                            float y11 = linePointArray1[i].y;
-                            float x12 = linePointArray0[j].x;
-                            float y12 = linePointArray0[j].y;
-                            if ((int)(y10 - y11) == (int)((y12 - y11) / (x12 - x11) * (x10 - x11)) || (x10 == x11 && x12 == x11))
+                            float jointX = linePointArray0[i].x;
+                            float jointY = linePointArray0[i].y;
+                            float startX = linePointArray1[i].x;
+                            float startY = linePointArray1[i].y;
+                            float endX = linePointArray0[j].x;
+                            float endY = linePointArray0[j].y;
+                            if ((int)(jointY - startY) == (int)((endY - startY) / (endX - startX) * (jointX - startX)) || (jointX == startX && endX == startX))
                             {
                                 linePointArray0[i].x = linePointArray0[j].x;
                                 linePointArray0[i].y = linePointArray0[j].y;
@@ -1572,9 +1568,9 @@ public class make_Mission : MonoBehaviour
                     }
                 }
             }
-            // num starts as the number of saved segments and drops by one for each merged-away
+            // lineNum starts as the number of saved segments and drops by one for each merged-away
             // segment. It is the count passed to the report.
-            int num = index;
+            int lineNum = index;
             // This walks only the committed slots 0..index-1. The index == 0 check inside can
             // never be reached, because the loop does not run when index is 0.
             for (int k = 0; k < index; k++)
@@ -1585,7 +1581,7 @@ public class make_Mission : MonoBehaviour
                 }
                 if (linePointArray0[k] == new Vector2(0f, 0f) && linePointArray1[k] == new Vector2(0f, 0f))
                 {
-                    num--;
+                    lineNum--;
                 }
                 else
                 {
@@ -1606,7 +1602,7 @@ public class make_Mission : MonoBehaviour
                     }
                 }
             }
-            reportClass.DrawReportPoint(showReport, startDateTimeStr, startDateStr, startTimeStr, endDateTimeStr, tTimeStr, tTime, num, allPass, wFail, mFail);
+            reportClass.DrawReportPoint(showReport, startDateTimeStr, startDateStr, startTimeStr, endDateTimeStr, tTimeStr, tTime, lineNum, allPass, wFail, mFail);
         }
     }
 
@@ -1877,49 +1873,49 @@ public class make_Mission : MonoBehaviour
     /// </summary>
     private void settingWindow(int windowID)
     {
-        float num = s_w * 0.01f;
-        float num2 = s_h * 0.04f;
-        float num3 = (windowRect.width - num * 2f) / 10f;
+        float cWidth = s_w * 0.01f;
+        float cHeight = s_h * 0.04f;
+        float btn_width = (windowRect.width - cWidth * 2f) / 10f;
         GUI.skin.button.fontSize = (int)(s_w * 0.02);
         // Each preset sets the orbit angles (yaw, pitch). Top looks down at pitch 90, and the
         // sides turn yaw by ±90 or 180.
-        if (GUI.Button(new Rect(num, num2, num3 * 0.9f, num3 * 0.9f), modelTop))
+        if (GUI.Button(new Rect(cWidth, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelTop))
         {
             sql_class.buttonSound.Play();
             xPosition = 0f;
             yPosition = 90f;
         }
-        if (GUI.Button(new Rect(num + num3, num2, num3 * 0.9f, num3 * 0.9f), modelFront))
+        if (GUI.Button(new Rect(cWidth + btn_width, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelFront))
         {
             sql_class.buttonSound.Play();
             xPosition = 0f;
             yPosition = 0f;
         }
-        if (GUI.Button(new Rect(num + num3 * 2f, num2, num3 * 0.9f, num3 * 0.9f), modelRight))
+        if (GUI.Button(new Rect(cWidth + btn_width * 2f, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelRight))
         {
             sql_class.buttonSound.Play();
             xPosition = -90f;
             yPosition = 0f;
         }
-        if (GUI.Button(new Rect(num + num3 * 3f, num2, num3 * 0.9f, num3 * 0.9f), modelBottom))
+        if (GUI.Button(new Rect(cWidth + btn_width * 3f, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelBottom))
         {
             sql_class.buttonSound.Play();
             xPosition = 0f;
             yPosition = -90f;
         }
-        if (GUI.Button(new Rect(num + num3 * 4f, num2, num3 * 0.9f, num3 * 0.9f), modelBack))
+        if (GUI.Button(new Rect(cWidth + btn_width * 4f, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelBack))
         {
             sql_class.buttonSound.Play();
             xPosition = -180f;
             yPosition = 0f;
         }
-        if (GUI.Button(new Rect(num + num3 * 5f, num2, num3 * 0.9f, num3 * 0.9f), modelLeft))
+        if (GUI.Button(new Rect(cWidth + btn_width * 5f, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelLeft))
         {
             sql_class.buttonSound.Play();
             xPosition = 90f;
             yPosition = 0f;
         }
-        if (GUI.Button(new Rect(num + num3 * 6f, num2, num3 * 0.9f, num3 * 0.9f), modelIso))
+        if (GUI.Button(new Rect(cWidth + btn_width * 6f, cHeight, btn_width * 0.9f, btn_width * 0.9f), modelIso))
         {
             sql_class.buttonSound.Play();
             xPosition = -45f;
@@ -1927,12 +1923,12 @@ public class make_Mission : MonoBehaviour
             modeling.transform.localScale = new Vector3(9f, 9f, 9f);
             modelingPosition = modelingResetPosition;
         }
-        if (GUI.Button(new Rect(num + num3 * 7f, num2, num3 * 0.9f, num3 * 0.9f), iconModelFrame))
+        if (GUI.Button(new Rect(cWidth + btn_width * 7f, cHeight, btn_width * 0.9f, btn_width * 0.9f), iconModelFrame))
         {
             sql_class.buttonSound.Play();
             SetWireFrame();
         }
-        if (GUI.Button(new Rect(num + num3 * 8f, num2, num3 * 0.9f, num3 * 0.9f), iconMR))
+        if (GUI.Button(new Rect(cWidth + btn_width * 8f, cHeight, btn_width * 0.9f, btn_width * 0.9f), iconMR))
         {
             sql_class.buttonSound.Play();
             if (isMove)
@@ -1946,7 +1942,7 @@ public class make_Mission : MonoBehaviour
                 iconMR = iconMove;
             }
         }
-        if (GUI.Button(new Rect(num + num3 * 9f, num2, num3 * 0.9f, num3 * 0.9f), iconClose))
+        if (GUI.Button(new Rect(cWidth + btn_width * 9f, cHeight, btn_width * 0.9f, btn_width * 0.9f), iconClose))
         {
             sql_class.buttonSound.Play();
             model_setting = false;
