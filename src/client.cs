@@ -707,12 +707,12 @@ public class client : MonoBehaviour {
 	public IEnumerator assetBundleLoad(int m_id){
 		while(!Caching.ready)yield return null;
 		
-		WWW www1 = WWW.LoadFromCacheOrDownload ("http://models.example/unityweb/AssetBundle_android_modeling.unity3d", 20130731);
+		WWW www = WWW.LoadFromCacheOrDownload ("http://models.example/unityweb/AssetBundle_android_modeling.unity3d", 20130731);
 		
-		yield return www1;
-		if(www1.error != null) sql_class.ConsoleMessage(www1.error);
+		yield return www;
+		if(www.error != null) sql_class.ConsoleMessage(www.error);
 		
-		bundle = www1.assetBundle;
+		bundle = www.assetBundle;
 		if(bundle == null){
 			sql_class.ConsoleMessage("Error");
 			sql_class.messageString = sql_class.getText("FAIL_DOWNLOAD");
@@ -724,7 +724,7 @@ public class client : MonoBehaviour {
 			
 			CameraDevice.Instance.Start();
 			
-			www1.assetBundle.Unload (false);
+			www.assetBundle.Unload (false);
 		}else{
 			currentModelNum = m_id;
 			string modelName = string.Format("{0:000}", m_id);
@@ -744,14 +744,14 @@ public class client : MonoBehaviour {
 				
 				CameraDevice.Instance.Start();
 				
-				www1.assetBundle.Unload (false);
+				www.assetBundle.Unload (false);
 			}
 			
 			if (capture_buttons_show == false) {
 				modeling_solid = modeling.transform.Find("solid").gameObject;
 				modeling_wire = modeling.transform.Find("wire").gameObject;
 				
-				www1.assetBundle.Unload (false);
+				www.assetBundle.Unload (false);
 				sql_class.ConsoleMessage ("Recieve modeling : " + modeling.name);
 				
 				if (modeling) {

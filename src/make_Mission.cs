@@ -265,7 +265,7 @@ public class make_Mission : MonoBehaviour
                     if (Input.GetTouch(0).phase == TouchPhase.Moved)
                     {
                         // Pan: 0.018 world units per pixel of drag. The offset is applied in the
-                        // camera's rotated frame in line 281.
+                        // camera's rotated frame below.
                         modelingPosition.x -= (Input.GetTouch(0).position.x - prevPoint.x) * 0.018f;
                         modelingPosition.y -= (Input.GetTouch(0).position.y - prevPoint.y) * 0.018f;
                     }

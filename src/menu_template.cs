@@ -53,7 +53,7 @@ public class menu_template : MonoBehaviour {
 	private float lineH;
 	private float box1W;
 	private float box2W;
-	private float radian;
+	private float gridSpacing;
 	private float gridLeftMargin;
 	private float gridRightMargin;
 	private float gridTopMargin;
@@ -160,9 +160,9 @@ public class menu_template : MonoBehaviour {
 		}
 		// Any re-layout leaves the result line view, so the CHECK button shows again.
 		showReportLine = false;
-		// radian is the pixel width of one grid column. It sizes the anchor markers drawn in
+		// gridSpacing is the pixel width of one grid column. It sizes the anchor markers drawn in
 		// OnGUI, so it must be recomputed after the margins change.
-		radian = SetGridPoint(1,1).x - SetGridPoint(0,1).x;
+		gridSpacing = SetGridPoint(1,1).x - SetGridPoint(0,1).x;
 	}
 	
 	void OnGUI () {
@@ -366,16 +366,16 @@ public class menu_template : MonoBehaviour {
 						// Anchor markers are centred on grid points and sized to one column: red
 						// at (1,1), green at the middle column of row 1, yellow at the middle row
 						// of column 1.
-						GUI.Label(new Rect(SetGridPoint(1, 1).x - radian/2, SetGridPoint(1, 1).y - radian/2, radian, radian),"");
+						GUI.Label(new Rect(SetGridPoint(1, 1).x - gridSpacing/2, SetGridPoint(1, 1).y - gridSpacing/2, gridSpacing, gridSpacing),"");
 						GUI.skin.label.normal.background = lineAnchorGreen;
-						GUI.Label(new Rect(SetGridPoint(gridVerNum/2, 1).x - radian/2, SetGridPoint(gridVerNum/2, 1).y - radian/2, radian, radian),"");
+						GUI.Label(new Rect(SetGridPoint(gridVerNum/2, 1).x - gridSpacing/2, SetGridPoint(gridVerNum/2, 1).y - gridSpacing/2, gridSpacing, gridSpacing),"");
 						GUI.skin.label.normal.background = lineAnchorYellow;
 						// This single exercise puts the yellow anchor one row higher while keeping
 						// the same x.
 						if(sql_class.missionCurrentNum == 14 && sql_class.trainingCurrentNum == 3)
-							GUI.Label(new Rect(SetGridPoint(1, gridHorNum/2).x - radian/2, SetGridPoint(1, gridHorNum/2 + 1).y - radian/2, radian, radian),"");
+							GUI.Label(new Rect(SetGridPoint(1, gridHorNum/2).x - gridSpacing/2, SetGridPoint(1, gridHorNum/2 + 1).y - gridSpacing/2, gridSpacing, gridSpacing),"");
 						else
-							GUI.Label(new Rect(SetGridPoint(1, gridHorNum/2).x - radian/2, SetGridPoint(1, gridHorNum/2).y - radian/2, radian, radian),"");
+							GUI.Label(new Rect(SetGridPoint(1, gridHorNum/2).x - gridSpacing/2, SetGridPoint(1, gridHorNum/2).y - gridSpacing/2, gridSpacing, gridSpacing),"");
 					}
 				}
 				else {
