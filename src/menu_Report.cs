@@ -433,11 +433,11 @@ public class menu_Report : MonoBehaviour
 		return result;
 	}
 
-	public void DrawReportPoint(bool showReport1,string sDateTimeStr,string sDateStr,string sTimeStr,string eTimeStr,string tTimeStr,double tTime,int tLineNum,int allPass,int wFail,int mFail){
+	public void DrawReportPoint(bool show,string sDateTimeStr,string sDateStr,string sTimeStr,string eTimeStr,string tTimeStr,double tTime,int tLineNum,int allPass,int wFail,int mFail){
 		
 		reset_data();
 		
-		showReport=showReport1;
+		showReport=show;
 		
 		if(showReport){
 			ResetReportLine();
